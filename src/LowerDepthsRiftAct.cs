@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// No behaviour yet.
+/// </summary>
+public class LowerDepthsRiftAct : MonoBehaviour
+{
+	private void Start ()
+	{
+	
+	}
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class SetDestinationAction : ActorAction
+{
+  public Transform destination;
+  public float unlockTimeout;
+  
+  public override void OnActionReady()
+  {
+    Marker.main.Drop (destination.position, true, true);
+
+    // With a timeout the marker unlocks at once and Release waits that many seconds.
+    if (this.unlockTimeout > 0)
+    {
+      if (Marker.main != null)
+        Marker.main.Unlock (false);
+      StartCoroutine (TimeUtils.Delay (Release, this.unlockTimeout));
+    }
+    else
+      Release();
+  }
+}
