@@ -1,0 +1,74 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// The scenes on the boot path, built with the game's own classes as their scene files would be: the
+/// objects are made inactive, their inspector values set, then all woken at once, as a scene loads.
+/// </summary>
+public static class Levels
+{
+	public const string First = "InitialScene";
+
+	static readonly List<GameObject> sleeping = new List<GameObject>();
+
+	public static void RegisterAll()
+	{
+		Host.RegisterLevel(First, InitialScene);
+	}
+
+	/// <summary>A root object of the scene being built, woken by Wake.</summary>
+	public static GameObject Root(string name)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		sleeping.Add(go);
+		return go;
+	}
+
+	/// <summary>Awake and OnEnable for every root made since the last call.</summary>
+	public static void Wake()
+	{
+		GameObject[] roots = sleeping.ToArray();
+		sleeping.Clear();
+		foreach (GameObject go in roots) go.SetActive(true);
+	}
+
+	public static Camera MainCamera()
+	{
+		GameObject go = Root("Main Camera");
+		go.tag = "MainCamera";
+		return go.AddComponent<Camera>();
+	}
+
+	/// <summary>
+	/// A TextRenderer at the centre of the screen, with a plain layer and one layer per token, each a
+	/// GUIText on a child object.
+	/// </summary>
+	public static TextRenderer Text(GameObject go, params string[] tokens)
+	{
+		go.transform.position = new Vector3(0.5f, 0.5f, 0);
+		TextRenderer text = go.AddComponent<TextRenderer>();
+		List<TextRendererLayer> layers = new List<TextRendererLayer>();
+		foreach (string token in new[] { "" }.Concat(tokens))
+		{
+			GameObject layerObject = new GameObject("Layer" + token);
+			layerObject.transform.parent = go.transform;
+			layerObject.transform.localPosition = Vector3.zero;
+			layers.Add(new TextRendererLayer { token = token, guiText = layerObject.AddComponent<GUIText>() });
+		}
+		text.layers = layers.ToArray();
+		return text;
+	}
+
+	static void InitialScene()
+	{
+		MainCamera();
+		Root("_InputManager").AddComponent<InputManager>();
+		Root("InitialSceneSetup").AddComponent<InitialSceneSetup>();
+		GameObject title = Root("Title");
+		InitialSceneTitleText titleText = title.AddComponent<InitialSceneTitleText>();
+		titleText.headingTextRenderer = Text(title);
+		Wake();
+	}
+}

@@ -1,0 +1,19 @@
+// Stand-in for UnityEngine.Behaviour (Unity 4 API): a component that can be enabled and disabled.
+namespace UnityEngine
+{
+	public class Behaviour : Component
+	{
+		bool isEnabled = true;
+
+		public bool enabled
+		{
+			get { return isEnabled; }
+			set
+			{
+				if (isEnabled == value) return;
+				isEnabled = value;
+				Engine.EnabledChanged(this);
+			}
+		}
+	}
+}

@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.Collider (Unity 4 API): colliders.
+namespace UnityEngine
+{
+	public class Collider : Component
+	{
+
+	}
+}

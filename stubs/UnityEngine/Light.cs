@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.Light (Unity 4 API): lights.
+namespace UnityEngine
+{
+	public class Light : Behaviour
+	{
+
+	}
+}

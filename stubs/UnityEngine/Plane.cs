@@ -1,0 +1,57 @@
+// Stand-in for UnityEngine.Plane (Unity 4 API): the points p with Dot(normal, p) + distance == 0, normal unit length.
+namespace UnityEngine
+{
+	public struct Plane
+	{
+		Vector3 m_Normal;
+		float m_Distance;
+
+		public Plane(Vector3 inNormal, Vector3 inPoint)
+		{
+			m_Normal = inNormal.normalized;
+			m_Distance = -Vector3.Dot(m_Normal, inPoint);
+		}
+
+		public Plane(Vector3 inNormal, float d)
+		{
+			m_Normal = inNormal.normalized;
+			m_Distance = d;
+		}
+
+		// Through three points; the normal follows the winding a, b, c.
+		public Plane(Vector3 a, Vector3 b, Vector3 c)
+		{
+			m_Normal = Vector3.Cross(b - a, c - a).normalized;
+			m_Distance = -Vector3.Dot(m_Normal, a);
+		}
+
+		public Vector3 normal {
+			get { return m_Normal; }
+			set { m_Normal = value; }
+		}
+
+		public float distance {
+			get { return m_Distance; }
+			set { m_Distance = value; }
+		}
+
+		// Signed: positive on the side the normal points to.
+		public float GetDistanceToPoint(Vector3 point) { return Vector3.Dot(m_Normal, point) + m_Distance; }
+
+		public bool GetSide(Vector3 point) { return Vector3.Dot(m_Normal, point) + m_Distance > 0f; }
+
+		// True when the ray meets the plane ahead of its origin; enter is the distance along the ray,
+		// 0 for a parallel ray and negative when the plane is behind.
+		public bool Raycast(Ray ray, out float enter)
+		{
+			float vdot = Vector3.Dot(ray.direction, m_Normal);
+			float ndot = -Vector3.Dot(ray.origin, m_Normal) - m_Distance;
+			if (Mathf.Approximately(vdot, 0f)) {
+				enter = 0f;
+				return false;
+			}
+			enter = ndot / vdot;
+			return enter > 0f;
+		}
+	}
+}
