@@ -339,6 +339,9 @@ namespace UnityEngine
 			Screen.Reset();
 			GUI.Reset();
 			PlayerPrefs.DeleteAll();
+			Shader.Reset();
+			AudioListener.Reset();
+			NavMesh.Reset();
 		}
 	}
 }
