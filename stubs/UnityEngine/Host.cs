@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public static class Host
+	public static partial class Host
 	{
 		public static readonly List<string> Log = new List<string>();
 		public static readonly List<string> Errors = new List<string>();
