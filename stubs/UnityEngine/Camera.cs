@@ -1,6 +1,8 @@
 // Stand-in for UnityEngine.Camera (Unity 4 API): a perspective camera that projects with its field of
 // view and the screen's aspect; pixelWidth and pixelHeight are floats, as in Unity 4. Nothing is drawn:
-// each frame the enabled cameras send OnPreRender and OnPostRender to their object's scripts.
+// each frame the renderers' visibility is worked out (isVisible, and OnBecameVisible/OnBecameInvisible for
+// the main camera's view), then the enabled cameras send OnPreRender and OnPostRender to their object's scripts.
+using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -44,8 +46,8 @@ namespace UnityEngine
 
 		public Matrix4x4 worldToCameraMatrix
 		{
-			// The camera looks down its -z in camera space, as in OpenGL.
-			get { return Matrix4x4.Scale(new Vector3(1, 1, -1)) * transform.worldToLocalMatrix; }
+			// The camera looks down its -z in camera space, as in OpenGL; its scale plays no part.
+			get { return Matrix4x4.Scale(new Vector3(1, 1, -1)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse; }
 		}
 
 		public Matrix4x4 projectionMatrix
@@ -56,13 +58,12 @@ namespace UnityEngine
 		// x and y in 0..1 across the view, z the distance in front of the camera.
 		public Vector3 WorldToViewportPoint(Vector3 position)
 		{
-			Vector3 local = transform.InverseTransformPoint(position);
-			Vector3 scale = transform.lossyScale;
-			local = new Vector3(local.x * scale.x, local.y * scale.y, local.z * scale.z);
+			Vector3 local = worldToCameraMatrix.MultiplyPoint3x4(position);
+			float z = -local.z;
 			float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 			float w = h * aspect;
-			if (Mathf.Abs(local.z) < 1e-6f) return new Vector3(0.5f, 0.5f, local.z);
-			return new Vector3(0.5f + local.x / (local.z * w) * 0.5f, 0.5f + local.y / (local.z * h) * 0.5f, local.z);
+			if (Mathf.Abs(z) < 1e-6f) return new Vector3(0.5f, 0.5f, z);
+			return new Vector3(0.5f + local.x / (z * w) * 0.5f, 0.5f + local.y / (z * h) * 0.5f, z);
 		}
 
 		public Vector3 ViewportToWorldPoint(Vector3 position)
@@ -94,7 +95,9 @@ namespace UnityEngine
 
 		internal static void Render()
 		{
-			foreach (Camera camera in Enabled())
+			Camera[] cameras = Enabled();
+			UpdateVisibility(cameras);
+			foreach (Camera camera in cameras)
 			{
 				if (camera.destroyed || !camera.enabled) continue;
 				MonoBehaviour[] scripts = camera.GetComponents<MonoBehaviour>();
@@ -105,6 +108,36 @@ namespace UnityEngine
 				foreach (MonoBehaviour mb in scripts)
 				{
 					if (mb.enabled && !mb.destroyed) Messages.Invoke(mb, "OnPostRender", null);
+				}
+			}
+		}
+
+		// A renderer is visible while it is enabled on an active object and its bounds are in an enabled
+		// camera's frustum; its object's scripts, disabled ones too, hear when it enters or leaves the main
+		// camera's.
+		static void UpdateVisibility(Camera[] cameras)
+		{
+			Camera main = Camera.main;
+			List<Plane[]> frustums = cameras.Select(c => GeometryUtility.CalculateFrustumPlanes(c)).ToList();
+			Plane[] mainFrustum = main != null ? GeometryUtility.CalculateFrustumPlanes(main) : null;
+			Renderer.seen.RemoveWhere(r => r.destroyed);
+			Renderer.seenByMain.RemoveWhere(r => r.destroyed);
+			foreach (GameObject go in Engine.SceneObjects())
+			{
+				foreach (Renderer r in go.GetComponents<Renderer>())
+				{
+					bool live = r.enabled && go.activeInHierarchy;
+					Bounds b = live ? r.bounds : new Bounds();
+					if (live && frustums.Any(planes => GeometryUtility.TestPlanesAABB(planes, b))) Renderer.seen.Add(r);
+					else Renderer.seen.Remove(r);
+					bool inMain = live && mainFrustum != null && GeometryUtility.TestPlanesAABB(mainFrustum, b);
+					if (inMain == Renderer.seenByMain.Contains(r)) continue;
+					if (inMain) Renderer.seenByMain.Add(r);
+					else Renderer.seenByMain.Remove(r);
+					foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+					{
+						if (!mb.destroyed) Messages.Invoke(mb, inMain ? "OnBecameVisible" : "OnBecameInvisible", null);
+					}
 				}
 			}
 		}

@@ -19,6 +19,11 @@ namespace UnityEngine
 			};
 		}
 
+		public static Plane[] CalculateFrustumPlanes(Camera camera)
+		{
+			return CalculateFrustumPlanes(camera.projectionMatrix * camera.worldToCameraMatrix);
+		}
+
 		// False when the box lies wholly on the negative side of any plane.
 		public static bool TestPlanesAABB(Plane[] planes, Bounds bounds)
 		{
