@@ -61,9 +61,20 @@ public static class Levels
 		return text;
 	}
 
+	/// <summary>The game state with its data files, as the first scene holds it.</summary>
+	public static GameStateManager GameState()
+	{
+		GameStateManager state = Root("_GameStateManager").AddComponent<GameStateManager>();
+		state.gameVariablesXmlFile = (TextAsset)Resources.Load("GameVariables", typeof(TextAsset));
+		state.actsXmlFile = (TextAsset)Resources.Load("Acts", typeof(TextAsset));
+		state.sceneTitlesXmlFile = (TextAsset)Resources.Load("SceneTitles", typeof(TextAsset));
+		return state;
+	}
+
 	static void InitialScene()
 	{
 		MainCamera();
+		GameState();
 		Root("_InputManager").AddComponent<InputManager>();
 		Root("InitialSceneSetup").AddComponent<InitialSceneSetup>();
 		GameObject title = Root("Title");

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -10,14 +11,29 @@ using Xunit;
 /// </summary>
 public abstract class GameTest : IDisposable
 {
+	// The save folder follows HOME: each test has its own.
+	protected readonly string home = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
 	protected GameTest()
 	{
 		Host.Reset();
+		Directory.CreateDirectory(home);
+		Environment.SetEnvironmentVariable("HOME", home);
 	}
 
 	public virtual void Dispose()
 	{
+		Directory.Delete(home, true);
 		Assert.Empty(Host.Errors);
+	}
+
+	/// <summary>The game state of the first scene, woken, with the save loaded as the menus load it.</summary>
+	protected static GameStateManager GameState()
+	{
+		GameStateManager state = Levels.GameState();
+		Levels.Wake();
+		SaveGame.LoadOrCreateSaveGame();
+		return state;
 	}
 
 	/// <summary>The text on screen, one entry per GUIText, TextMesh, label or button.</summary>

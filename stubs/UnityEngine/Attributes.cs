@@ -21,5 +21,6 @@ namespace UnityEngine
 	{
 		internal readonly Type[] types;
 		public RequireComponent(Type type) { types = new[] { type }; }
+		public RequireComponent(Type type, Type type2) { types = new[] { type, type2 }; }
 	}
 }

@@ -28,7 +28,6 @@ namespace UnityEngine
 		public Camera camera { get { return gameObject.camera; } }
 		public Light light { get { return gameObject.light; } }
 		public GUIText guiText { get { return gameObject.guiText; } }
-		public ParticleSystem particleSystem { get { return gameObject.GetComponent<ParticleSystem>(); } }
 
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }

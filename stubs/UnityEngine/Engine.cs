@@ -313,6 +313,10 @@ namespace UnityEngine
 			levelLoadTime = time;
 			if (levels.TryGetValue(name, out Action build)) build();
 			else Debug.Log("Level '" + name + "' is not registered by the host: an empty scene.");
+			foreach (MonoBehaviour mb in scripts.ToArray())
+			{
+				if (mb.awoken && Live(mb)) Messages.Invoke(mb, "OnLevelWasLoaded", loadedLevel);
+			}
 		}
 
 		internal static void Reset()
@@ -341,6 +345,7 @@ namespace UnityEngine
 			PlayerPrefs.DeleteAll();
 			Shader.Reset();
 			AudioListener.Reset();
+			Resources.Reset();
 			NavMesh.Reset();
 		}
 	}
