@@ -96,6 +96,7 @@ namespace UnityEngine
 
 		internal static void EnabledChanged(Behaviour b)
 		{
+			if (b is NavMeshAgent agent) agent.EnabledChanged();
 			if (b is MonoBehaviour mb && mb.awoken && Live(mb))
 			{
 				Messages.Invoke(mb, mb.enabled ? "OnEnable" : "OnDisable", null);

@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public static partial class Host
+	public static class Host
 	{
 		public static readonly List<string> Log = new List<string>();
 		public static readonly List<string> Errors = new List<string>();
@@ -124,5 +124,33 @@ namespace UnityEngine
 			}
 			return lines;
 		}
+
+		// What a scene's builder gets from Unity's editor: a state of an Animation with its clip's length
+		// (it starts stopped, at weight 0), a clip or text file as imported, a material's shader tag.
+		public static AnimationState AddAnimationState(Animation animation, string name, float length)
+		{
+			return animation.AddState(name, length);
+		}
+
+		public static AudioClip CreateAudioClip(string name, float length = 1f)
+		{
+			return new AudioClip { name = name, length = length };
+		}
+
+		public static TextAsset CreateTextAsset(string name, string text)
+		{
+			return new TextAsset { name = name, text = text };
+		}
+
+		public static void SetMaterialTag(Material material, string tag, string value) { material.tags[tag] = value; }
+
+		// What the baked navigation mesh would say: a point inside the area is off it, so
+		// NavMeshAgent.SetDestination to it fails.
+		public static void SetUnwalkable(Bounds area) { NavMesh.unwalkable.Add(area); }
+
+		// The shader globals as last set (0 when never set).
+		public static float GlobalFloat(string name) { return Shader.Global(name).x; }
+		public static Vector4 GlobalVector(string name) { return Shader.Global(name); }
+		public static Color GlobalColor(string name) { return Shader.Global(name); }
 	}
 }

@@ -38,17 +38,10 @@ namespace UnityEngine
 
 		// Hides Behaviour.enabled so that an agent turned off and on again, even within a frame, starts
 		// afresh from the transform's position without a path, as in Unity.
-		public new bool enabled
-		{
-			get { return base.enabled; }
-			set
-			{
-				if (value != base.enabled) placed = false;
-				base.enabled = value;
-			}
-		}
+		// Turned off or on, it takes the transform's position when it next moves.
+		internal void EnabledChanged() { placed = false; }
 
-		bool Live() { return !destroyed && base.enabled && gameObject.activeInHierarchy; }
+		bool Live() { return !destroyed && enabled && gameObject.activeInHierarchy; }
 
 		// Places a newly live agent at its transform, and takes up a move that a script gave the transform.
 		void Sync()
