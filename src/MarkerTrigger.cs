@@ -16,15 +16,13 @@ public class MarkerTrigger : MonoBehaviour {
         Vector3 position;
 
         if (plane != null) {
-            // Projects the cursor onto the plane: it is pushed along the normal by its distance,
-            // with the sign set by the side it is on.
+            // Projects the cursor onto the plane: it is pushed back along the normal by its signed
+            // distance, whichever side it is on.
             Plane p = new Plane(plane.forward, plane.position);
 
             float distance = p.GetDistanceToPoint(Cursor.main.position);
 
-            bool facing = p.GetSide(Cursor.main.position);       // true if facing in the forward direction
-
-            position = Cursor.main.position + plane.forward * distance * (facing ? -1 : 1);
+            position = Cursor.main.position - plane.forward * distance;
         } 
         else {
             position = Cursor.main.position;
