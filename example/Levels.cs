@@ -15,6 +15,8 @@ public static class Levels
 	public static void RegisterAll()
 	{
 		Host.RegisterLevel(First, InitialScene);
+		Host.RegisterLevel("ActSelectionScreen", ActSelectionScreen);
+		Host.RegisterLevel("TitleScene", TitleScene);
 	}
 
 	/// <summary>A root object of the scene being built, woken by Wake.</summary>
@@ -71,6 +73,27 @@ public static class Levels
 		return state;
 	}
 
+	/// <summary>A main camera with its screen fader, as the scenes that change scenes have.</summary>
+	public static CameraFader FadingCamera()
+	{
+		CameraFader fader = MainCamera().gameObject.AddComponent<CameraFader>();
+		fader.blackTexture = (Texture2D)Resources.Load("Black", typeof(Texture2D));
+		return fader;
+	}
+
+	/// <summary>
+	/// The managers of a scene that travels: the scene changer, the audio and the pause menu with its
+	/// notes. AudioManager wants the main camera made first.
+	/// </summary>
+	public static PauseMenu SceneManagers()
+	{
+		Root("_SceneChangeManager").AddComponent<SceneChangeManager>();
+		Root("_AudioManager").AddComponent<AudioManager>();
+		PauseMenu pause = Root("PauseMenu").AddComponent<PauseMenu>();
+		pause.notesXmlFile = (TextAsset)Resources.Load("GameNotes", typeof(TextAsset));
+		return pause;
+	}
+
 	static void InitialScene()
 	{
 		MainCamera();
@@ -80,6 +103,28 @@ public static class Levels
 		GameObject title = Root("Title");
 		InitialSceneTitleText titleText = title.AddComponent<InitialSceneTitleText>();
 		titleText.headingTextRenderer = Text(title);
+		Wake();
+	}
+
+	// The act menu; nothing pauses there.
+	static void ActSelectionScreen()
+	{
+		FadingCamera();
+		SceneManagers().canPause = false;
+		Root("SelectActInterface").AddComponent<SelectActInterface>();
+		Wake();
+	}
+
+	// The title card between scenes: the heading at the centre, the sub-heading below it.
+	static void TitleScene()
+	{
+		FadingCamera();
+		GameObject title = Root("Title");
+		TitleSceneTitleText titleText = title.AddComponent<TitleSceneTitleText>();
+		titleText.headingTextRenderer = Text(title);
+		GameObject subTitle = Root("SubTitle");
+		titleText.subHeadingTextRenderer = Text(subTitle);
+		subTitle.transform.position = new Vector3(0.5f, 0.4f, 0);
 		Wake();
 	}
 }

@@ -9,11 +9,11 @@ using UnityEngine;
 /// The start: plays the engine player's part for the game's scripts. It loads the first scene, runs
 /// the frame loop, prints what the screen shows whenever it changes, and takes input lines: the text
 /// of a button to click (once it shows) or a key to press. It ends when the game quits, or a few
-/// seconds of game time after its input ends.
+/// seconds after its input ends.
 /// </summary>
 public static class Program
 {
-	const float ButtonWait = 30f, AfterInput = 5f;
+	const float ButtonWait = 30f, AfterInput = 10f;
 
 	public static int Main()
 	{
@@ -55,12 +55,14 @@ public static class Program
 				Say("screen:" + string.Concat(screen.Select(s => "\n  " + s.Replace("\n", "\n  "))));
 			}
 
-			if (pending == null && input.TryTake(out pending)) pendingSince = Time.time;
-			if (pending != null && Take(pending.Trim(), screen, Time.time - pendingSince)) pending = null;
+			// Waits count unscaled time, which runs on while the game is paused.
+			float now = Time.realtimeSinceStartup;
+			if (pending == null && input.TryTake(out pending)) pendingSince = now;
+			if (pending != null && Take(pending.Trim(), screen, now - pendingSince)) pending = null;
 			if (pending == null && input.IsCompleted)
 			{
-				if (inputEnded < 0) inputEnded = Time.time;
-				else if (Time.time - inputEnded > AfterInput) break;
+				if (inputEnded < 0) inputEnded = now;
+				else if (now - inputEnded > AfterInput) break;
 			}
 		}
 		Say(Host.QuitRequested ? "the game quit" : "input ended");

@@ -17,7 +17,8 @@ public abstract class GameTest : IDisposable
 	protected GameTest()
 	{
 		Host.Reset();
-		Directory.CreateDirectory(home);
+		// .NET's Personal folder is HOME/Documents, and none (so the save lands in the working folder) while that is missing.
+		Directory.CreateDirectory(Path.Combine(home, "Documents"));
 		Environment.SetEnvironmentVariable("HOME", home);
 	}
 
