@@ -10,7 +10,7 @@ public class CharacterVisibility : MonoBehaviour
 		transform.parent.gameObject.SendMessage("OnBecameVisible", SendMessageOptions.DontRequireReceiver);
 	}
 	
-	public void OnBecameInvsible()
+	public void OnBecameInvisible()
 	{
 		transform.parent.gameObject.SendMessage("OnBecameInvisible", SendMessageOptions.DontRequireReceiver);
 	}

@@ -1,4 +1,5 @@
 using UnityEngine;
+[System.Serializable]
 public class AnimationNameMap {
 	public string from;
 	public string to;
