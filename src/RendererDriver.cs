@@ -17,16 +17,18 @@ public class RendererDriver : MonoBehaviour {
 	[HideInInspector] public List<RendererDriver> children;
 	protected bool isChild;
 
-	public virtual void Start () {
+	// The list is made in Awake, before any driver's Start, since a child adds itself to it there.
+	public virtual void Awake () {
 		this.children = new List<RendererDriver>();
+	}
+
+	public virtual void Start () {
 		if (this.input.gameObject) {
 			// Links to the first driver on the input object with a matching property name; that
 			// driver then pushes values down.
 			RendererDriver[] otherDrivers = this.input.gameObject.GetComponents<RendererDriver>();
 			foreach (RendererDriver otherDriver in otherDrivers) {
 				if (otherDriver.propertyName == this.input.propertyName) {
-					// Fails if the other driver's Start has not run yet, since its children list
-					// is created there.
 					otherDriver.children.Add(this);
 					this.isChild = true;
 					break;

@@ -258,6 +258,7 @@ namespace UnityEngine
 			time += deltaTime;
 			unscaledTime += frameTime;
 			Input.BeginFrame();
+			Graphics.drawn.Clear();
 			RunStarts();
 			fixedAccumulator += deltaTime;
 			while (fixedAccumulator >= FixedStep - 1e-7)

@@ -88,7 +88,12 @@ namespace UnityEngine
 
 		public T GetComponent<T>() where T : Component { return GetComponent(typeof(T)) as T; }
 
-		public Component GetComponent(string type) { return GetComponent(Engine.FindType(type)); }
+		// Null for a type name that names no type, as for one that the object lacks.
+		public Component GetComponent(string type)
+		{
+			Type t = Engine.FindType(type);
+			return t == null ? null : GetComponent(t);
+		}
 
 		public Component[] GetComponents(Type type)
 		{

@@ -148,6 +148,9 @@ namespace UnityEngine
 		// NavMeshAgent.SetDestination to it fails.
 		public static void SetUnwalkable(Bounds area) { NavMesh.unwalkable.Add(area); }
 
+		// The Graphics.DrawMesh calls of the current frame: the mesh, its matrix and the property block's floats.
+		public static IReadOnlyList<(Mesh mesh, Matrix4x4 matrix, Dictionary<string, float> floats)> MeshDraws { get { return Graphics.drawn; } }
+
 		// The shader globals as last set (0 when never set).
 		public static float GlobalFloat(string name) { return Shader.Global(name).x; }
 		public static Vector4 GlobalVector(string name) { return Shader.Global(name); }

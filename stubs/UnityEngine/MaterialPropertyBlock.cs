@@ -6,7 +6,7 @@ namespace UnityEngine
 {
 	public class MaterialPropertyBlock
 	{
-		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+		internal readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 
 		public void AddFloat(string name, float value) { floats[name] = value; }
 		public void Clear() { floats.Clear(); }

@@ -67,6 +67,12 @@ namespace UnityEngine
 			return FromMatrix(r.x, u.x, f.x, r.y, u.y, f.y, r.z, u.z, f.z);
 		}
 
+		// The shortest turn that takes one direction onto the other.
+		public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
+		{
+			return FromTo(fromDirection.normalized, toDirection.normalized);
+		}
+
 		public static Quaternion Inverse(Quaternion q)
 		{
 			float n = Dot(q, q);

@@ -17,10 +17,12 @@ namespace UnityEngine
 			return globals.TryGetValue(propertyName, out Vector4 v) ? v : Vector4.zero;
 		}
 
-		// Also clears the rest of the render part's state: which renderers the cameras saw, the gizmo colour.
+		// Also clears the rest of the render part's state: which renderers the cameras saw, the gizmo colour,
+		// the meshes drawn.
 		internal static void Reset()
 		{
 			globals.Clear();
+			Graphics.drawn.Clear();
 			Renderer.Reset();
 			Gizmos.color = Color.white;
 		}

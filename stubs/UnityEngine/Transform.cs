@@ -55,7 +55,12 @@ namespace UnityEngine
 
 		public Vector3 right { get { return rotation * Vector3.right; } }
 
-		public Vector3 up { get { return rotation * Vector3.up; } }
+		// Setting it turns the rotation the shortest way that makes up point along the value, as in Unity.
+		public Vector3 up
+		{
+			get { return rotation * Vector3.up; }
+			set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
+		}
 
 		public Matrix4x4 localToWorldMatrix
 		{
@@ -115,9 +120,15 @@ namespace UnityEngine
 
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
-		// A path of child names below this transform, inactive children included.
+		// A path of child names below this transform, inactive children included; a path that starts
+		// with "/" is looked up from the scene's roots, as GameObject.Find does.
 		public Transform Find(string name)
 		{
+			if (name.StartsWith("/"))
+			{
+				GameObject found = GameObject.Find(name);
+				return found == null ? null : found.transform;
+			}
 			Transform t = this;
 			foreach (string part in name.Split('/'))
 			{
