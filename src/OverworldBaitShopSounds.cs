@@ -1,5 +1,4 @@
 using UnityEngine;
-using Schemas;
 
 /// <summary>
 /// Loops bait shop sounds and eases each one toward a target volume set by events.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Schemas;
 
 /// <summary>
 /// Crossfades a chorus loop with a tape version of it and can wind the tape down to a stop.

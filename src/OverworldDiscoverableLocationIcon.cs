@@ -17,7 +17,7 @@ public class OverworldDiscoverableLocationIcon : MonoBehaviour
         while (true) {
             // Every 2 seconds the icon is rechecked, so discovery set elsewhere shows up within 2
             // seconds.
-            if (discoverableCondition == string.Empty || GameStateManager.main.CheckCondition(discoveredCondition)) {
+            if (discoverableCondition == string.Empty || GameStateManager.main.CheckCondition(discoverableCondition)) {
                 if (discoveredCondition == string.Empty || GameStateManager.main.CheckCondition(discoveredCondition)) {
                     discovered = true;   
                 }         

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Schemas;
 
 /// <summary>
 /// Plays a slowed guitar loop and stops it once it fades out.
