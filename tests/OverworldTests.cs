@@ -154,6 +154,7 @@ public class OverworldTests : GameTest
 	public void LeaveTheMapForAPlace()
 	{
 		Map("odometer", "3");
+		Levels.RegisterAll();
 		OverworldLoadSceneAction enter = Add<OverworldLoadSceneAction>("Diner");
 		enter.gameObject.AddComponent<Actor>();
 		enter.action = "enter";
@@ -163,7 +164,7 @@ public class OverworldTests : GameTest
 		Marker.main.Drop(V(5, 0));
 		Host.Run(2);
 		enter.GetComponent<Actor>().Trigger("enter");
-		Host.Run(1.1f);
+		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "Hotmk", 4));
 		Assert.Equal("9", Saved("odometer"));
 		Assert.Equal("Hotmk", Saved("current-scene-name"));
 		Assert.Equal("2", Saved("scene-number"));
