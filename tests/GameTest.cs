@@ -17,6 +17,9 @@ public abstract class GameTest : IDisposable
 	protected GameTest()
 	{
 		Host.Reset();
+		// The game's own static state that a test may leave behind.
+		Actor.suppressAll = false;
+		Actor.current = null;
 		// .NET's Personal folder is HOME/Documents, and none (so the save lands in the working folder) while that is missing.
 		Directory.CreateDirectory(Path.Combine(home, "Documents"));
 		Environment.SetEnvironmentVariable("HOME", home);
