@@ -111,12 +111,12 @@ public class BaseDialogDisplayObject {
 			}
 			timeToNextCharacter = baseTime;
 			char prev = '\0';
-			if(textIndex > 0){
-				prev = text[textIndex-1];
+			if(textIndex > 1){
+				prev = text[textIndex-2];
 			}
 			char next = '\0';
-			if(textIndex < (text.Length - 1)){
-				next = text[textIndex+1];
+			if(textIndex < text.Length){
+				next = text[textIndex];
 			}
 			/*Special handling of specific characters */
 			//This makes special characters take longer to show (example: a '.' will take longer to produce on screen)

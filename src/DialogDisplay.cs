@@ -58,7 +58,8 @@ public class DialogDisplay : MonoBehaviour {
 	/* Perma-loop */
 
 	void Update(){
-		foreach (DialogDisplayLine line in lines) {
+		// Over a copy: a line that finishes without a pause adds the next one from its callback.
+		foreach (DialogDisplayLine line in lines.ToArray()) {
 			line.AdvanceText();
 		}
 

@@ -327,7 +327,7 @@ public class DialogManager : MonoBehaviour {
 	/// Requires that an instance exists; the arrow state is set before loading so it holds for the
 	/// whole conversation.
 	/// </summary>
-	public static void LoadAndStartConversation(TextAsset conversationXmlFile, Vector3 focalPoint, int dialogLineCount, bool positionInScreenSpace = false, bool hideArrow = false) {
+	public static void LoadAndStartConversation(TextAsset conversationXmlFile, Vector3 focalPoint, int dialogLineCount = 0, bool positionInScreenSpace = false, bool hideArrow = false) {
 		if (hideArrow) {
 			instance.dialogDisplay.HideArrow();
 		} else {
