@@ -73,13 +73,13 @@ public class BureauCrab : MonoBehaviour
             clip = true;
         }
         
-        if(position.x > xRange.x)
+        if(position.x < xRange.x)
         {
             position.x = xRange.x;
             clip = true;
         }
         
-        if(position.x < xRange.y)
+        if(position.x > xRange.y)
         {
             position.x = xRange.y;
             clip = true;
