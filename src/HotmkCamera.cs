@@ -86,7 +86,7 @@ public class HotmkCamera : MonoBehaviour
 		// the player is in the top boundary.
 		orbitFactor = Mathf.SmoothDamp(orbitFactor, atTop ? 1 : 0, ref orbitFactorVelocity, orbitFactorSmoothing, orbitFactorMaxSpeed);
 		// The fixed direction flips with the side of z the player is on; the heading is rotated at
-		// most 20 degrees per second before smoothing.
+		// most 20 radians per second before smoothing.
 		orbitForward = Vector3.SmoothDamp(orbitForward, Vector3.RotateTowards(orbitForward, Vector3.Slerp(player.transform.position.z < 0 ? -Vector3.forward : Vector3.forward, towardsPlayer, orbitFactor), 20 * Time.deltaTime, 10f), ref orbitForwardVelocity, orbitSmoothing, orbitMaxSpeed);
 		orbitTransform.forward = orbitForward;
 		orbitImmediateTransform.LookAt(player.transform.position);

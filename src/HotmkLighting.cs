@@ -23,7 +23,7 @@ public class HotmkLighting : MonoBehaviour
 
 	public void LateUpdate()
 	{
-		// Eased depth holds flat below 0.1 and above 0.9 of the range.
+		// Eased depth holds flat below 0.1 and rises over the 0.9 after it, to 1 at the bottom.
 		float normalized = Lerp.EaseInOut(0, 1, HotmkCamera.main.normalizedLocation, 0.1f, 0.9f);
 
 		ambientLight.range = Mathf.Lerp(40, 100, normalized);
@@ -40,7 +40,7 @@ public class HotmkLighting : MonoBehaviour
 		lp.x = HotmkCamera.main.orbitTransform.InverseTransformPoint(player.position).x;
 		playerGlow.transform.localPosition = lp;
 
-		// The glow fades in over depth 0.1 to 0.25, so it is fully off near the top.
+		// The glow fades in over depth 0.1 to 0.35, so it is fully off near the top.
 		playerGlowAlbedo = Lerp.Linear(0, 1, HotmkCamera.main.normalizedLocation, 0.1f, 0.25f);
 
 		// so they're not so bright so far away
