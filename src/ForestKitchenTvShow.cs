@@ -42,9 +42,8 @@ public class ForestKitchenTvShow : MonoBehaviour
 	{
 		while(true)
 		{
-			// Random.value can return 1, which would index one past the end of either array.
-			sceneColor = colors[(int)(Random.value * colors.Length)];
-			sceneLuminance = luminances[(int)(Random.value * luminances.Length)];
+			sceneColor = colors[Random.Range(0, colors.Length)];
+			sceneLuminance = luminances[Random.Range(0, luminances.Length)];
 				
 			// The int overload of Random.Range excludes its maximum, so scenes last 1 to 5 whole
 			// seconds.
