@@ -259,6 +259,7 @@ namespace UnityEngine
 			unscaledTime += frameTime;
 			Input.BeginFrame();
 			Graphics.drawn.Clear();
+			GL.lines.Clear();
 			RunStarts();
 			fixedAccumulator += deltaTime;
 			while (fixedAccumulator >= FixedStep - 1e-7)

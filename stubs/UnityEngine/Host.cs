@@ -151,6 +151,9 @@ namespace UnityEngine
 		// The Graphics.DrawMesh calls of the current frame: the mesh, its matrix and the property block's floats.
 		public static IReadOnlyList<(Mesh mesh, Matrix4x4 matrix, Dictionary<string, float> floats)> MeshDraws { get { return Graphics.drawn; } }
 
+		// The GL.LINES batches of the current frame: the colour last set and the vertex count.
+		public static IReadOnlyList<(Color color, int vertices)> LineDraws { get { return GL.lines; } }
+
 		// The shader globals as last set (0 when never set).
 		public static float GlobalFloat(string name) { return Shader.Global(name).x; }
 		public static Vector4 GlobalVector(string name) { return Shader.Global(name); }
