@@ -53,7 +53,7 @@ public class HighwayAirplane : MonoBehaviour
 
 	public void Update()
 	{
-		// Cosine with a one-second period gives d in 0..1, so speedFactor swings between 0.25 and
+		// Cosine with a two-second period gives d in 0..1, so speedFactor swings between 0.25 and
 		// 0.5 and the push surges and eases.
 		float d = Mathf.Cos((Time.time + 0.5f) * Mathf.PI) * 0.5f + 0.5f;
 		float speedFactor = Mathf.Lerp(0.25f, 0.5f, d);

@@ -16,7 +16,7 @@ public class JulianOverworldMarker : MonoBehaviour
 	
 	public void Update()
 	{
-		// Hides five times faster than it shows, at 10 units per second against 2.
+		// Shows five times faster than it hides, at 10 units per second against 2.
 		intensity = Mathf.MoveTowards(intensity, hidden ? 0 : 1, Time.deltaTime * (hidden ? 2 : 10));
 		
 		transform.localScale = Vector3.one * julian.orbitRadius * scaleFactor;
