@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Schemas;
 
 /// <summary>
 /// Plays museum ambience and effect sounds in response to story events, and tracks which floor the

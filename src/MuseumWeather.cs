@@ -53,6 +53,7 @@ public class MuseumWeather : MonoBehaviour
 		lightning = true;
 		time = 0;
 		timeout = 0;
+		this.direction = direction;
 		this.duration = duration;
 		// Inputs from 0 to 1 map onto the same ranges that random strikes use.
 		this.attack = Mathf.Lerp(0.01f, 0.05f, attack);
