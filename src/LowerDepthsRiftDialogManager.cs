@@ -256,6 +256,7 @@ public class LowerDepthsRiftDialogManager : MonoBehaviour {
 		DisplayText(activeConversation.GetLine());
 
 		textAdvanceTimer = 0;
+		pausing = false;
 	}
 
 	private void ShowSubtitle(bool visible) {

@@ -103,7 +103,7 @@ public class LowerDepthsRiftSpeechSound : MonoBehaviour
 
         List<AudioClip> clips = clipMap[speaker];
 
-        AudioClip clip = lastClip;
+        AudioClip clip = null;
 
         // Draws again until the clip differs from the last one played, unless the speaker has only
         // one clip.

@@ -67,7 +67,7 @@ public class LowerDepthsRiftTv : MonoBehaviour
         {
             // Picks one of three brightness levels. The integer Range returns 1 or 2, so the level
             // changes every 1 or 2 seconds.
-            sceneLuminance = luminances[(int)(UnityEngine.Random.value * 3.0f)];
+            sceneLuminance = luminances[UnityEngine.Random.Range(0, 3)];
 
             yield return new WaitForSeconds(UnityEngine.Random.Range(1, 3));
         }

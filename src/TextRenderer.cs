@@ -121,6 +121,15 @@ public class TextRenderer : MonoBehaviour {
 		UpdateLayers();
 	}
 
+	// Turning the renderer off hides its layers.
+	private void OnEnable() {
+		foreach ( TextRendererLayer l in layers ) l.guiText.enabled = true;
+	}
+
+	private void OnDisable() {
+		foreach ( TextRendererLayer l in layers ) l.guiText.enabled = false;
+	}
+
 	public void Clear() {
 		characters.Clear();
 		characterLayers.Clear();
