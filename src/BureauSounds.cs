@@ -60,7 +60,7 @@ public class BureauSounds : MonoBehaviour
 	void OnBeforeStartPipeOrgan()
 	{
 		// Before the organ starts, inside ambience drops to 0.3 and the TV drone fades out.
-		AudioManager.FadeTagToTarget("inside", 0.3f, crossfadeDuration, false);
+		AudioManager.FadeTagToTarget("inside", crossfadeDuration, 0.3f, false);
 		AudioManager.FadeOutTag("tv-drone", crossfadeDuration, false);
 	}
 
