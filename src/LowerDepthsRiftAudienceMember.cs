@@ -41,12 +41,11 @@ public class LowerDepthsRiftAudienceMember : MonoBehaviour
 					
 					if(localPoi.Length > 0)
 					{
-						// Random.value can equal 1, which would index one past the end.
-						poi.poi = localPoi[(int)(Random.value * localPoi.Length)];
+						poi.poi = localPoi[Random.Range(0, localPoi.Length)];
 					}
 					else
 					{
-						poi.poi = LowerDepthsRiftAudience.main.auxPoi[(int)(Random.value * LowerDepthsRiftAudience.main.auxPoi.Length)];
+						poi.poi = LowerDepthsRiftAudience.main.auxPoi[Random.Range(0, LowerDepthsRiftAudience.main.auxPoi.Length)];
 					}
 				}
 			}

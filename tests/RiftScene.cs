@@ -5,7 +5,8 @@ using UnityEngine;
 /// <summary>
 /// The rift stage play as its scene holds it, either mode: the head (sightline) with the headset's eyes
 /// and the flat camera, managers, lights, both subtitle boxes, the cast with speech bubble markers, and
-/// a group a conversation, group i 10 m off at 90 × i degrees right.
+/// a group a conversation, group i 10 m off at 90 × i degrees right; the audience, sounds, Pearl, the
+/// finale, a fan; the jukebox at 45 degrees, the door's and bar's spotlit areas at −45 and −135.
 /// </summary>
 public static class RiftScene
 {
@@ -23,13 +24,15 @@ public static class RiftScene
 		Host.LoadLevel(Level);
 	}
 
-	static T Add<T>(string name, Vector3 at, Component parent = null) where T : Component
+	static GameObject Obj(string name, Vector3 at, Component parent = null)
 	{
 		GameObject go = parent ? new GameObject(name) : Levels.Root(name);
 		if (parent) go.transform.parent = parent.transform;
 		go.transform.position = at;
-		return go.AddComponent<T>();
+		return go;
 	}
+
+	static T Add<T>(string name, Vector3 at = default(Vector3), Component parent = null) where T : Component { return Obj(name, at, parent).AddComponent<T>(); }
 
 	static Transform Glow(string name, Component parent = null) { return Add<MeshRenderer>(name, parent ? parent.transform.position : Vector3.zero, parent).transform; }
 
@@ -43,6 +46,34 @@ public static class RiftScene
 		without = new Mesh();
 		modal.transform.localScale = Vector3.one * 0.05f;
 		modal.gameObject.AddComponent<RiftWidget>();
+	}
+
+	static Transform Point(string name, Vector3 at = default(Vector3), Component parent = null) { return Obj(name, at, parent).transform; }
+
+	// Looping animation clips, on the object's Animation.
+	static void Clips(GameObject go, params string[] names)
+	{
+		Animation animation = go.animation ? go.animation : go.AddComponent<Animation>();
+		foreach (string name in names) Host.AddAnimationState(animation, name, 1).wrapMode = WrapMode.Loop;
+	}
+
+	static AudioClip[] Clips(string name, int count) { return Enumerable.Range(0, count).Select(i => Host.CreateAudioClip(name + i, 10)).ToArray(); }
+
+	// The object's audio source, looping its clip.
+	static AudioSource Sound(Component c, string clip, float volume = 1)
+	{
+		AudioSource source = c.audio ? c.audio : c.gameObject.AddComponent<AudioSource>();
+		source.clip = Host.CreateAudioClip(clip, 10);
+		source.loop = true;
+		source.volume = volume;
+		return source;
+	}
+
+	static BoxCollider Gazed(string name, float yaw)
+	{
+		BoxCollider box = Add<BoxCollider>(name, Quaternion.Euler(0, yaw, 0) * Vector3.forward * 10);
+		box.size = Vector3.one * 2;
+		return box;
 	}
 
 	static LowerDepthsRiftVoice Voice(string name, params string[] clips)
@@ -123,6 +154,67 @@ public static class RiftScene
 		Host.AddAnimationState(harry.AddComponent<Animation>(), "Idle", 1);
 		Host.AddAnimationState(harry.animation, "HarrySwig", 2).wrapMode = WrapMode.ClampForever;
 		harry.AddComponent<LowerDepthsRiftSwig>().actorName = "harry";
+
+		Clips(harry, "HarryBarClean", "HarryBarIdle1");
+		harry.AddComponent<LowerDepthsRiftHarry>();
+		GameObject[] cast = attn.characters.Select(c => c.poi.gameObject).ToArray();
+		cast[1].AddComponent<LowerDepthsRiftRosa>();
+		Clips(cast[2], "LawrenceSittingDejected");
+		cast[2].AddComponent<LowerDepthsRiftLawrence>();
+		Clips(cast[3], "EvelynBarIdle2");
+		cast[3].AddComponent<LowerDepthsRiftEvelyn>();
+		cast[4].AddComponent<LowerDepthsRiftSkeleton>();
+
+		// Pearl at her stool: walking clips and the sit, idle and stand ones that she sets by hand.
+		LowerDepthsRiftPearl pearl = Add<LowerDepthsRiftPearl>("Pearl", new Vector3(-4, 0, 4));
+		pearl.gameObject.AddComponent<NavMeshAgent>();
+		Clips(pearl.gameObject, new[] { "Idle", "Walk", "Run", "SitDown", "IdleSit", "StandUp" }.Select(c => "Pearl" + c).ToArray());
+		pearl.gameObject.AddComponent<CharacterPlatformMovement>();
+		pearl.gameObject.AddComponent<CharacterManager>();
+		pearl.torso = Point("Torso", new Vector3(-4, 1.2f, 4), pearl);
+		pearl.pearlShadow = Point("PearlShadow");
+		pearl.waypointStool = Point("Stool", pearl.transform.position);
+		pearl.waypointBeforeStool = Point("BeforeStool", new Vector3(-4, 0, 2));
+		pearl.waypointCorner = Point("Corner", new Vector3(-8, 0, -4));
+
+		// The audience: one member with points of its own, one that shares the aux points.
+		LowerDepthsRiftAudience audience = stage.AddComponent<LowerDepthsRiftAudience>();
+		audience.mainPoi = Point("MainPoi", new Vector3(0, 1, 6));
+		audience.barflyPoi = Point("BarflyPoi", new Vector3(-4, 1, 4));
+		audience.auxPoi = new[] { Point("Aux0", new Vector3(-6, 1, 0)), Point("Aux1", new Vector3(6, 1, 0)) };
+		for (int i = 0; i < 2; i++)
+		{
+			LowerDepthsRiftAudienceMember member = Add<LowerDepthsRiftAudienceMember>("Member" + i, new Vector3(4 * i - 2, 0, -2));
+			member.gameObject.AddComponent<CharacterPointOfInterest>().head = Point("Head", member.transform.position + Vector3.up, member);
+			if (i == 0) member.localPoi = new[] { Point("Local0", new Vector3(-3, 1, -4), member), Point("Local1", new Vector3(-1, 1, -4), member) };
+		}
+
+		// The sounds.
+		LowerDepthsRiftAudienceSounds crowd = Add<LowerDepthsRiftAudienceSounds>("AudienceSounds");
+		Sound(crowd, "applause").loop = false;
+		crowd.coughClips.AddRange(Clips("cough", 5));
+		for (int i = 0; i < 2; i++) crowd.coughSources.Add(Add<AudioSource>("Cough" + i, Vector3.zero, crowd));
+		LowerDepthsRiftOutdoorSounds outdoor = Add<LowerDepthsRiftOutdoorSounds>("OutdoorSounds");
+		Sound(outdoor, "ambience", 0.8f);
+		outdoor.ambienceClips = Clips("ambience", 4);
+		outdoor.fadeInLength = outdoor.fadeOutLength = 2;
+		outdoor.driveLeft = Host.CreateAudioClip("driveLeft");
+		outdoor.driveRight = Host.CreateAudioClip("driveRight");
+		Gazed("Jukebox", 45).gameObject.AddComponent<LowerDepthsRiftJukeboxDroneSounds>().clips = Clips("drone", 3).ToList();
+		Sound(Add<LowerDepthsRiftDoorSound>("DoorSound"), "door").loop = false;
+		Sound(Add<LowerDepthsRiftGlassesClinkSound>("GlassesClinkSound"), "clink").loop = false;
+		Sound(Add<LowerDepthsRiftTvSound>("TvSound"), "tv");
+		Sound(Add<LowerDepthsRiftJukeboxSong>("JukeboxSong"), "song");
+		Add<AudioManager>("_AudioManager");
+		foreach (string spot in new[] { "door", "bar" }) Gazed(spot + "Area", spot == "door" ? -45 : -135).gameObject.AddComponent<LowerDepthsRiftSpotlitArea>().spotlightLocation = spot;
+
+		// The finale: the skeleton's close and distant loops, by the head's yaw.
+		LowerDepthsRiftSkeletonSound finale = Add<LowerDepthsRiftSkeletonSound>("SkeletonSound", cast[4].transform.position);
+		finale.closeSound = Sound(Point("Close", finale.transform.position, finale), "close");
+		finale.distantSound = Sound(Point("Distant", Vector3.forward * 30, finale), "distant", 0.5f);
+		finale.player = head.transform;
+
+		Add<LowerDepthsRiftFan>("Fan", Vector3.up * 3).speed = 0.5f;
 
 		groups = new List<LowerDepthsRiftConversation>();
 		for (int i = 0; i < conversations.Length; i++)

@@ -23,41 +23,41 @@ public class RiftTests : GameTest
 
 	// The play woken; what its Start reads may still be set. Begin: the act begins a frame after Start
 	// (the cues' debug) and no intro (gallery mode).
-	static GameStateManager Play(bool rift, params string[] groups)
+	internal static GameStateManager Play(bool rift, params string[] groups)
 	{
 		GameStateManager state = GameState();
 		RiftScene.Load(rift, groups);
 		return state;
 	}
 
-	static void Begun(bool rift, params string[] groups)
+	internal static void Begun(bool rift, params string[] groups)
 	{
 		Play(rift, groups);
 		Begin();
 	}
 
-	static void Begin()
+	internal static void Begin()
 	{
 		RiftScene.stage.GetComponent<LowerDepthsRiftLightingCues>().debug = LowerDepthsRiftInputSelector.main.galleryMode = true;
 		Host.Step(2);
 	}
 
 	// The headset, or in flat mode the mouse (a pixel a degree), turned to that yaw.
-	static void Look(bool rift, float yaw)
+	internal static void Look(bool rift, float yaw)
 	{
 		if (rift) OVRDevice.SetOrientation(0, Quaternion.Euler(0, yaw, 0));
 		else Host.MoveMouse(yaw, 0);
 		Host.Step();
 	}
 
-	static List<string> Heard(params string[] names)
+	internal static List<string> Heard(params string[] names)
 	{
 		List<string> heard = new List<string>();
 		foreach (string name in names) EventManager.AddEventListener(name, () => heard.Add(name));
 		return heard;
 	}
 
-	static void Took(float seconds, System.Func<bool> until)
+	internal static void Took(float seconds, System.Func<bool> until)
 	{
 		float start = Time.time;
 		Assert.True(Host.RunUntil(until, seconds + 1));
