@@ -11,7 +11,7 @@ public class BureauConsoleShortcuts : MonoBehaviour
         console = GetComponent<DeveloperConsole>();
         
         // Each alias maps a short command name to a component method path.
-        AddAlias("TriggerEvent", "_Console.MuseumConsoleShortcuts.TriggerEvent");
+        AddAlias("TriggerEvent", "_Console.BureauConsoleShortcuts.TriggerEvent");
         AddAlias("ToggleLights", "_Console.BureauConsoleShortcuts.ToggleLights");
         AddAlias("JumpToFloor", "_Console.BureauConsoleShortcuts.JumpToFloor");
         AddAlias("ResetElevator", "_Console.BureauConsoleShortcuts.ResetElevator");

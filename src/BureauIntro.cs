@@ -47,7 +47,7 @@ public class BureauIntro : MonoBehaviour {
           TimeUtils.Delay(
             delegate { 
               SceneChangeManager.main.TravelToScene(
-                "Bureau", giveBoon: false);
+                "Bureau", incrementSceneNumber: false);
             }, 4
           )
         );

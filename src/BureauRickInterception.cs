@@ -14,7 +14,7 @@ public class BureauRickInterception : MonoBehaviour {
 	public Actor ellenActor;
 	public Actor lulaActor;
 
-	public BureauDeskWorker lulaWorker;
+	public BureauSittingWorker lulaWorker;
 	public Transform conwayLookTarget;
 
 	public BureauWorkerTrigger watchTrigger;
