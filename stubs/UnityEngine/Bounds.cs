@@ -5,44 +5,44 @@ namespace UnityEngine
 {
 	public struct Bounds
 	{
-		Vector3 m_Center;
-		Vector3 m_Extents;
+		Vector3 middle;
+		Vector3 halfSize;
 
 		public Bounds(Vector3 center, Vector3 size)
 		{
-			m_Center = center;
-			m_Extents = size * 0.5f;
+			middle = center;
+			halfSize = size * 0.5f;
 		}
 
 		public Vector3 center {
-			get { return m_Center; }
-			set { m_Center = value; }
+			get { return middle; }
+			set { middle = value; }
 		}
 
 		public Vector3 extents {
-			get { return m_Extents; }
-			set { m_Extents = value; }
+			get { return halfSize; }
+			set { halfSize = value; }
 		}
 
 		public Vector3 size {
-			get { return m_Extents * 2f; }
-			set { m_Extents = value * 0.5f; }
+			get { return halfSize * 2f; }
+			set { halfSize = value * 0.5f; }
 		}
 
 		public Vector3 min {
-			get { return m_Center - m_Extents; }
+			get { return middle - halfSize; }
 			set { SetMinMax(value, max); }
 		}
 
 		public Vector3 max {
-			get { return m_Center + m_Extents; }
+			get { return middle + halfSize; }
 			set { SetMinMax(min, value); }
 		}
 
 		public void SetMinMax(Vector3 min, Vector3 max)
 		{
-			m_Extents = (max - min) * 0.5f;
-			m_Center = min + m_Extents;
+			halfSize = (max - min) * 0.5f;
+			middle = min + halfSize;
 		}
 
 		public void Encapsulate(Vector3 point)
@@ -54,7 +54,7 @@ namespace UnityEngine
 		public void Expand(float amount)
 		{
 			amount *= 0.5f;
-			m_Extents += new Vector3(amount, amount, amount);
+			halfSize += new Vector3(amount, amount, amount);
 		}
 
 		// The faces count as inside.

@@ -91,7 +91,6 @@ namespace UnityEngine
 			return new Ray(origin, ViewportToWorldPoint(new Vector3(position.x, position.y, 1f)) - origin);
 		}
 
-		public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
 
 		internal static void Render()
 		{

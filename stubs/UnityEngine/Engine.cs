@@ -21,7 +21,7 @@ namespace UnityEngine
 		internal static readonly List<string> levelOrder = new List<string>();
 
 		internal static bool buildingTemplate;
-		internal static double time, unscaledTime, fixedTime, levelLoadTime;
+		internal static double time, unscaledTime, fixedTime;
 		internal static int frameCount, fixedStepCount;
 		internal static float frameTime = 1f / 60f, deltaTime, timeScale = 1f;
 		internal static bool inFixedStep, quitRequested;
@@ -313,7 +313,6 @@ namespace UnityEngine
 			}
 			loadedLevelName = name;
 			loadedLevel = levelOrder.IndexOf(name);
-			levelLoadTime = time;
 			if (levels.TryGetValue(name, out Action build)) build();
 			else Debug.Log("Level '" + name + "' is not registered by the host: an empty scene.");
 			foreach (MonoBehaviour mb in scripts.ToArray())
@@ -334,7 +333,7 @@ namespace UnityEngine
 			destroyQueue.Clear();
 			levels.Clear();
 			levelOrder.Clear();
-			time = unscaledTime = fixedTime = levelLoadTime = fixedAccumulator = 0;
+			time = unscaledTime = fixedTime = fixedAccumulator = 0;
 			frameCount = fixedStepCount = 0;
 			deltaTime = 0;
 			timeScale = 1f;

@@ -10,7 +10,6 @@ namespace UnityEngine
 		public Vector2 pixelOffset;
 		public Font font;
 		public Material material = new Material();
-		public float lineSpacing = 1f;
 
 		// The stand-in's monospaced font: a character cell is 16 by 24 pixels.
 		internal const float CharWidth = 16f, LineHeight = 24f;
@@ -22,7 +21,7 @@ namespace UnityEngine
 			string[] rows = text.Split('\n');
 			int columns = 0;
 			foreach (string row in rows) columns = Mathf.Max(columns, row.Length);
-			float width = columns * CharWidth, height = rows.Length * LineHeight * lineSpacing;
+			float width = columns * CharWidth, height = rows.Length * LineHeight;
 			int a = (int)anchor;
 			Vector3 p = transform.position;
 			float x = p.x * Screen.width + pixelOffset.x - width * (a % 3) * 0.5f;

@@ -12,8 +12,6 @@ namespace UnityEngine
 		internal bool started;
 		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
-		public bool useGUILayout = true;
-
 		// Runs the body up to its first yield at once, as Unity does.
 		public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutine(routine, null); }
 
@@ -62,7 +60,5 @@ namespace UnityEngine
 			yield return new WaitForSeconds(time);
 			Messages.Invoke(this, methodName, null);
 		}
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.NavMeshAgent (Unity 4 API): no path finding; the agent moves straight towards
-// its destination at its speed (each frame, after Update and the coroutines), stops at stoppingDistance
-// from it, and turns its transform toward its motion at angularSpeed. It keeps its own position, which
+// its destination at its speed (each frame, after Update and the coroutines), stops there, and turns its transform toward its motion at angularSpeed. It keeps its own position, which
 // it copies to the transform while updatePosition holds; a script that moves the transform moves it.
 // On its way it stops on an OffMeshLink whose end it comes to (within radius) when the other end is
 // nearer to the destination, until CompleteOffMeshLink puts it at the other end.
@@ -19,17 +18,13 @@ namespace UnityEngine
 	{
 		public float speed = 3.5f;
 		public float angularSpeed = 120f;
-		public float stoppingDistance;
 		public float radius = 0.5f;
 		public bool updateRotation = true;
 		// Plain values: movement ignores them.
-		public float acceleration = 8f;
-		public float height = 2f;
-		public float baseOffset;
 		public ObstacleAvoidanceType obstacleAvoidanceType = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
 		public int walkableMask = -1;
 
-		// Nearer than this beyond stoppingDistance, it has arrived.
+		// Nearer than this, it has arrived.
 		const float Arrived = 1e-4f;
 
 		bool placed, hasDestination, stopped, onLink, positionUpdated = true;
@@ -100,20 +95,6 @@ namespace UnityEngine
 			moved = Vector3.zero;
 		}
 
-		public bool Warp(Vector3 newPosition)
-		{
-			Sync();
-			if (!Live()) return false;
-			agentPosition = target = newPosition;
-			hasDestination = onLink = false;
-			moved = Vector3.zero;
-			if (positionUpdated) WritePosition();
-			return true;
-		}
-
-		public bool hasPath { get { return Live() && hasDestination; } }
-		public bool pathPending { get { return false; } }
-
 		// The straight distance to the destination.
 		public float remainingDistance
 		{
@@ -140,7 +121,7 @@ namespace UnityEngine
 
 		bool Moving()
 		{
-			return Live() && hasDestination && !stopped && !onLink && Vector3.Distance(agentPosition, target) > stoppingDistance + Arrived;
+			return Live() && hasDestination && !stopped && !onLink && Vector3.Distance(agentPosition, target) > Arrived;
 		}
 
 		public bool isOnOffMeshLink { get { return Live() && onLink; } }
@@ -151,14 +132,14 @@ namespace UnityEngine
 		{
 			if (!isOnOffMeshLink) return;
 			onLink = false;
-			agentPosition = linkData.m_EndPos;
+			agentPosition = linkData.endPos;
 			if (positionUpdated) WritePosition();
 		}
 
 		// No mesh edges here: nothing is in the way, and the hit is the target.
 		public bool Raycast(Vector3 targetPosition, out NavMeshHit hit)
 		{
-			hit = new NavMeshHit { m_Position = targetPosition };
+			hit = new NavMeshHit { position = targetPosition };
 			return false;
 		}
 
@@ -184,14 +165,12 @@ namespace UnityEngine
 			{
 				Vector3 toTarget = target - agentPosition;
 				float distance = toTarget.magnitude;
-				Vector3 next = speed * dt >= distance - stoppingDistance
-					? target - toTarget / distance * stoppingDistance
-					: agentPosition + toTarget / distance * (speed * dt);
+				Vector3 next = speed * dt >= distance ? target : agentPosition + toTarget / distance * (speed * dt);
 				if (FindLink(agentPosition, next, out OffMeshLink link, out Vector3 near, out Vector3 far))
 				{
 					next = near;
 					onLink = true;
-					linkData = new OffMeshLinkData { m_Valid = true, m_LinkType = OffMeshLinkType.LinkTypeManual, m_StartPos = near, m_EndPos = far, m_OffMeshLink = link };
+					linkData = new OffMeshLinkData { linkType = OffMeshLinkType.LinkTypeManual, startPos = near, endPos = far, offMeshLink = link };
 				}
 				agentPosition = next;
 			}

@@ -3,8 +3,6 @@ namespace UnityEngine
 {
 	public struct NavMeshHit
 	{
-		internal Vector3 m_Position;
-
-		public Vector3 position { get { return m_Position; } }
+		public Vector3 position { get; internal set; }
 	}
 }

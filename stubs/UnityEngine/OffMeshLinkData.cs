@@ -5,17 +5,10 @@ namespace UnityEngine
 
 	public struct OffMeshLinkData
 	{
-		internal bool m_Valid;
-		internal OffMeshLinkType m_LinkType;
-		internal Vector3 m_StartPos;
-		internal Vector3 m_EndPos;
-		internal OffMeshLink m_OffMeshLink;
-
-		public bool valid { get { return m_Valid; } }
-		public OffMeshLinkType linkType { get { return m_LinkType; } }
+		public OffMeshLinkType linkType { get; internal set; }
 		// The end the agent came to, and the other one.
-		public Vector3 startPos { get { return m_StartPos; } }
-		public Vector3 endPos { get { return m_EndPos; } }
-		public OffMeshLink offMeshLink { get { return m_OffMeshLink; } }
+		public Vector3 startPos { get; internal set; }
+		public Vector3 endPos { get; internal set; }
+		public OffMeshLink offMeshLink { get; internal set; }
 	}
 }

@@ -96,7 +96,7 @@ namespace UnityEngine
 				if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
 				Bounds b = c.bounds;
 				if (b.Contains(ray.origin) || !b.IntersectRay(ray, out float d) || d > distance) continue;
-				hits.Add(new RaycastHit { m_Point = ray.GetPoint(d), m_Distance = d, m_Collider = c });
+				hits.Add(new RaycastHit { point = ray.origin + ray.direction * d, distance = d, collider = c });
 			}
 			return hits.OrderBy(h => h.distance).ToArray();
 		}

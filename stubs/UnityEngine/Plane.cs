@@ -3,49 +3,49 @@ namespace UnityEngine
 {
 	public struct Plane
 	{
-		Vector3 m_Normal;
-		float m_Distance;
+		Vector3 unitNormal;
+		float offset;
 
 		public Plane(Vector3 inNormal, Vector3 inPoint)
 		{
-			m_Normal = inNormal.normalized;
-			m_Distance = -Vector3.Dot(m_Normal, inPoint);
+			unitNormal = inNormal.normalized;
+			offset = -Vector3.Dot(unitNormal, inPoint);
 		}
 
 		public Plane(Vector3 inNormal, float d)
 		{
-			m_Normal = inNormal.normalized;
-			m_Distance = d;
+			unitNormal = inNormal.normalized;
+			offset = d;
 		}
 
 		// Through three points; the normal follows the winding a, b, c.
 		public Plane(Vector3 a, Vector3 b, Vector3 c)
 		{
-			m_Normal = Vector3.Cross(b - a, c - a).normalized;
-			m_Distance = -Vector3.Dot(m_Normal, a);
+			unitNormal = Vector3.Cross(b - a, c - a).normalized;
+			offset = -Vector3.Dot(unitNormal, a);
 		}
 
 		public Vector3 normal {
-			get { return m_Normal; }
-			set { m_Normal = value; }
+			get { return unitNormal; }
+			set { unitNormal = value; }
 		}
 
 		public float distance {
-			get { return m_Distance; }
-			set { m_Distance = value; }
+			get { return offset; }
+			set { offset = value; }
 		}
 
 		// Signed: positive on the side the normal points to.
-		public float GetDistanceToPoint(Vector3 point) { return Vector3.Dot(m_Normal, point) + m_Distance; }
+		public float GetDistanceToPoint(Vector3 point) { return Vector3.Dot(unitNormal, point) + offset; }
 
-		public bool GetSide(Vector3 point) { return Vector3.Dot(m_Normal, point) + m_Distance > 0f; }
+		public bool GetSide(Vector3 point) { return Vector3.Dot(unitNormal, point) + offset > 0f; }
 
 		// True when the ray meets the plane ahead of its origin; enter is the distance along the ray,
 		// 0 for a parallel ray and negative when the plane is behind.
 		public bool Raycast(Ray ray, out float enter)
 		{
-			float vdot = Vector3.Dot(ray.direction, m_Normal);
-			float ndot = -Vector3.Dot(ray.origin, m_Normal) - m_Distance;
+			float vdot = Vector3.Dot(ray.direction, unitNormal);
+			float ndot = -Vector3.Dot(ray.origin, unitNormal) - offset;
 			if (Mathf.Approximately(vdot, 0f)) {
 				enter = 0f;
 				return false;

@@ -7,7 +7,6 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
-		public static bool HasKey(string key) { return values.ContainsKey(key); }
 		public static void DeleteAll() { values.Clear(); }
 
 		public static float GetFloat(string key, float defaultValue)
@@ -21,8 +20,6 @@ namespace UnityEngine
 		{
 			return values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
 		}
-
-		public static void SetInt(string key, int value) { values[key] = value; }
 
 		public static void Save() { }
 	}

@@ -3,25 +3,23 @@ namespace UnityEngine
 {
 	public struct Ray
 	{
-		Vector3 m_Origin;
-		Vector3 m_Direction;
+		Vector3 start;
+		Vector3 heading;
 
 		public Ray(Vector3 origin, Vector3 direction)
 		{
-			m_Origin = origin;
-			m_Direction = direction.normalized;
+			start = origin;
+			heading = direction.normalized;
 		}
 
 		public Vector3 origin {
-			get { return m_Origin; }
-			set { m_Origin = value; }
+			get { return start; }
+			set { start = value; }
 		}
 
 		public Vector3 direction {
-			get { return m_Direction; }
-			set { m_Direction = value.normalized; }
+			get { return heading; }
+			set { heading = value.normalized; }
 		}
-
-		public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
 	}
 }

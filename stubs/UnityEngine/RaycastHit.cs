@@ -3,13 +3,9 @@ namespace UnityEngine
 {
 	public struct RaycastHit
 	{
-		internal Vector3 m_Point;
-		internal float m_Distance;
-		internal Collider m_Collider;
-
-		public Vector3 point { get { return m_Point; } }
-		public float distance { get { return m_Distance; } }
-		public Collider collider { get { return m_Collider; } }
-		public Transform transform { get { return m_Collider == null ? null : m_Collider.transform; } }
+		public Vector3 point { get; internal set; }
+		public float distance { get; internal set; }
+		public Collider collider { get; internal set; }
+		public Transform transform { get { return collider == null ? null : collider.transform; } }
 	}
 }

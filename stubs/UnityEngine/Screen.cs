@@ -4,11 +4,10 @@ namespace UnityEngine
 {
 	public static class Screen
 	{
-		public const int DefaultWidth = 1280, DefaultHeight = 720;
+		internal const int DefaultWidth = 1280, DefaultHeight = 720;
 
 		public static int width { get; internal set; }
 		public static int height { get; internal set; }
-		public static bool fullScreen { get; set; }
 		public static bool showCursor { get; set; }
 		public static bool lockCursor { get; set; }
 
@@ -16,7 +15,6 @@ namespace UnityEngine
 		{
 			Screen.width = width;
 			Screen.height = height;
-			fullScreen = fullscreen;
 		}
 
 		internal static void Reset()

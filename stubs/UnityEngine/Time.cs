@@ -8,7 +8,6 @@ namespace UnityEngine
 		public static float deltaTime { get { return Engine.inFixedStep ? fixedDeltaTime : Engine.deltaTime; } }
 		public static float fixedDeltaTime { get { return Engine.FixedStep; } }
 		public static int frameCount { get { return Engine.frameCount; } }
-		public static float timeSinceLevelLoad { get { return (float)(Engine.time - Engine.levelLoadTime); } }
 		public static float realtimeSinceStartup { get { return (float)Engine.unscaledTime; } }
 
 		public static float timeScale
