@@ -201,11 +201,7 @@ public class BarBreakdownTests : GameTest
 		var b = Cams();
 		Obj("Input").AddComponent<InputManager>();
 		var cursor = Obj("Cursor").AddComponent<Cursor>();
-		var gui = Obj("GUI").AddComponent<GUIManager>();
-		Func<string, GameObject> load = n => (GameObject)Resources.Load(n);
-		(gui.dialogBoxPrefab, gui.dialogTextRendererPrefab, gui.dialogTextRendererButtonPrefab) = (load("DialogBox"), load("DialogText"), load("DialogTextButton"));
-		var display = Obj("Dialog").AddComponent<DialogDisplay>();
-		display.gameObject.AddComponent<DialogManager>();
+		var display = Dialogs().GetComponent<DialogDisplay>();
 		Obj("Overlay").AddComponent<DialogOverlay>();
 		var rig = Bike().transform.parent.animation;
 		var car = Obj("Car").AddComponent<Actor>();

@@ -60,11 +60,7 @@ public class BureauPeopleTests : GameTest
 		O("StakeHalo", default, a.gameObject);
 		a.gameObject.AddComponent<Marker>();
 		A<Cursor>("Cursor");
-		var gui = A<GUIManager>("GUIManager");
-		gui.dialogBoxPrefab = (GameObject)Resources.Load("DialogBox");
-		gui.dialogTextRendererPrefab = (GameObject)Resources.Load("DialogText");
-		gui.dialogTextRendererButtonPrefab = (GameObject)Resources.Load("DialogTextButton");
-		A<DialogDisplay>("Dialog").gameObject.AddComponent<DialogManager>();
+		Dialogs();
 	}
 
 	static CharacterManager Walker(string name, Vector3 at, bool player = false)

@@ -78,13 +78,7 @@ public class ElevatorTests : GameTest
 		Base(conway.GetComponent<NavMeshAgent>());
 		(shannon = Char("Shannon", V(1, shannonAt, 4))).gameObject.AddComponent<CharacterCompanion>().target = conway;
 		shannon.GetComponent<CharacterFollower>().maxRange = 5;
-		var gui = Levels.Root("GUIManager").AddComponent<GUIManager>();
-		gui.dialogBoxPrefab = (GameObject)Resources.Load("DialogBox");
-		gui.dialogTextRendererPrefab = (GameObject)Resources.Load("DialogText");
-		gui.dialogTextRendererButtonPrefab = (GameObject)Resources.Load("DialogTextButton");
-		var d = Levels.Root("Dialog");
-		d.AddComponent<DialogDisplay>();
-		d.AddComponent<DialogManager>();
+		Dialogs();
 		var bureau = Obj("Bureau");
 		nav = Enumerable.Range(0, 6).Select(i => Obj("Nav" + i, V(0, 4 * i, 6)).transform).ToArray();
 		var c = Obj("BureauElevatorCab");

@@ -38,11 +38,7 @@ public class ElkhornTests : GameTest
 		Levels.SceneManagers();
 		if (!talk) return;
 		Art("Cursor").gameObject.AddComponent<Cursor>();
-		var gui = Add<GUIManager>("GUIManager");
-		gui.dialogBoxPrefab = (GameObject)Resources.Load("DialogBox");
-		gui.dialogTextRendererPrefab = (GameObject)Resources.Load("DialogText");
-		gui.dialogTextRendererButtonPrefab = (GameObject)Resources.Load("DialogTextButton");
-		Add<DialogDisplay>("Dialog").gameObject.AddComponent<DialogManager>();
+		Dialogs();
 	}
 
 	static TextAsset Line(string text) { return Host.CreateTextAsset("Talk", "<talk><scene name='intro'><line>" + text + "</line></scene></talk>"); }

@@ -139,13 +139,7 @@ public class FlyingOverworldTests : GameTest
 		Scene();
 		Levels.SceneManagers();
 		Levels.RegisterAll();
-		GUIManager gui = Add<GUIManager>("GUIManager");
-		gui.dialogBoxPrefab = (GameObject)Resources.Load("DialogBox");
-		gui.dialogTextRendererPrefab = (GameObject)Resources.Load("DialogText");
-		gui.dialogTextRendererButtonPrefab = (GameObject)Resources.Load("DialogTextButton");
-		GameObject d = Obj("Dialog");
-		d.AddComponent<DialogDisplay>();
-		d.AddComponent<DialogManager>();
+		Dialogs();
 		Add<DialogOverlay>("Overlay");
 		Add<JulianCrashRecovery>("Recovery").conversation = Host.CreateTextAsset("Crash", "<talk endingEvent='end-julian-crash-conversation'><scene name='intro' nextScene='end'><line>Ow.</line></scene></talk>");
 		Levels.Wake();

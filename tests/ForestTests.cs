@@ -212,12 +212,7 @@ public class ForestTests : GameTest
 		var cam = Levels.MainCamera();
 		Add<InputManager>("_InputManager");
 		var cursor = Add<Cursor>("Cursor");
-		var gui = Add<GUIManager>("GUIManager");
-		gui.dialogBoxPrefab = (GameObject)Resources.Load("DialogBox");
-		gui.dialogTextRendererPrefab = (GameObject)Resources.Load("DialogText");
-		gui.dialogTextRendererButtonPrefab = (GameObject)Resources.Load("DialogTextButton");
-		var display = Add<DialogDisplay>("Dialog");
-		display.gameObject.AddComponent<DialogManager>();
+		var display = Dialogs().GetComponent<DialogDisplay>();
 		var clips = cam.gameObject.AddComponent<Animation>();
 		var walk = Host.AddAnimationState(clips, "ForestKitchenCamera", 30);
 		Host.AddAnimationState(clips, "ForestKitchenCameraHypnotize", 10);

@@ -46,6 +46,21 @@ public abstract class GameTest : IDisposable
 		return string.Join("|", Host.ScreenText());
 	}
 
+	/// <summary>
+	/// The dialog as a scene holds it: the GUIManager with the prefabs of src/Resources, and the
+	/// display with its manager.
+	/// </summary>
+	protected static DialogManager Dialogs()
+	{
+		GUIManager gui = Levels.Root("GUIManager").AddComponent<GUIManager>();
+		gui.dialogBoxPrefab = (GameObject)Resources.Load("DialogBox");
+		gui.dialogTextRendererPrefab = (GameObject)Resources.Load("DialogText");
+		gui.dialogTextRendererButtonPrefab = (GameObject)Resources.Load("DialogTextButton");
+		GameObject dialog = Levels.Root("Dialog");
+		dialog.AddComponent<DialogDisplay>();
+		return dialog.AddComponent<DialogManager>();
+	}
+
 	/// <summary>An inspector value set as the scene file would.</summary>
 	protected static void Set(object target, string field, object value)
 	{

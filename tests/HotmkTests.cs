@@ -136,11 +136,7 @@ public class HotmkTests : GameTest
 		Levels.MainCamera();
 		Levels.Root("_InputManager").AddComponent<InputManager>();
 		Levels.Root("Cursor").AddComponent<Cursor>();
-		var gui = Levels.Root("GUIManager").AddComponent<GUIManager>();
-		(gui.dialogBoxPrefab, gui.dialogTextRendererPrefab, gui.dialogTextRendererButtonPrefab) = ((GameObject)Resources.Load("DialogBox"), (GameObject)Resources.Load("DialogText"), (GameObject)Resources.Load("DialogTextButton"));
-		var d = Levels.Root("Dialog");
-		d.AddComponent<DialogDisplay>();
-		d.AddComponent<DialogManager>();
+		Dialogs();
 		Levels.Root("Shannon").AddComponent<HotmkShannonAfterXanaduConversation>().conversation = Host.CreateTextAsset("Talk", "<talk><scene name='intro'><line>You came back.</line></scene></talk>");
 		Go();
 		Host.Run(3);

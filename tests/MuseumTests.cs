@@ -87,10 +87,7 @@ public class MuseumTests : GameTest
 		GameState();
 		var move = MeteorCamera();
 		Add<AudioManager>("_AudioManager");
-		var gui = Add<GUIManager>("GUIManager");
-		gui.dialogBoxPrefab = (GameObject)Resources.Load("DialogBox");
-		gui.dialogTextRendererPrefab = (GameObject)Resources.Load("DialogText");
-		Add<DialogDisplay>("Dialog").gameObject.AddComponent<DialogManager>();
+		Dialogs();
 		var meteor = Add<MeteorSighting>("Meteor");
 		var fall = Clip(meteor, "MeteorSightingMeteorFall");
 		Transform rocks = R("Rocks"), glow = R("Glow");

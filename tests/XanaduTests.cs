@@ -49,11 +49,7 @@ public class XanaduTests : GameTest
 		Levels.SceneManagers();
 		Levels.Root("_InputManager").AddComponent<InputManager>();
 		Levels.Root("Cursor").AddComponent<Cursor>();
-		var gui = Levels.Root("GUIManager").AddComponent<GUIManager>();
-		(gui.dialogBoxPrefab, gui.dialogTextRendererPrefab, gui.dialogTextRendererButtonPrefab) = ((GameObject)Resources.Load("DialogBox"), (GameObject)Resources.Load("DialogText"), (GameObject)Resources.Load("DialogTextButton"));
-		var d = Levels.Root("Dialog");
-		d.AddComponent<DialogDisplay>();
-		d.AddComponent<DialogManager>();
+		Dialogs();
 		var x = Levels.Root("Xanadu").AddComponent<XanaduDialog>();
 		(x.repairedConversation, x.glitchConversation) = (Talk("Repaired."), Talk("Glitch."));
 		GameState().SetGameVar("distillery-visited-distillery", visited ? "true" : "false");
