@@ -36,6 +36,7 @@ public class TextRenderer : MonoBehaviour {
 	private TextAnchor textAnchor;
 	private Vector2 pixelOffset;
 	private Color textColor = Color.white;
+	private bool ownMaterials;
 
 	public TextAlignment alignment {
 		get { return textAlignment; }
@@ -54,7 +55,18 @@ public class TextRenderer : MonoBehaviour {
 
 	public Color TextColor {
 		get { return textColor; }
-		set { textColor = value; foreach ( TextRendererLayer l in layers ) l.guiText.material.SetColor( "_Color", value ); }
+		set { textColor = value; SetLayerColor( value ); }
+	}
+
+	/// <summary>
+	/// Colours this text alone: a clone shares its prefab's materials, so the layers first take copies of their own.
+	/// </summary>
+	protected void SetLayerColor( Color color ) {
+		foreach ( TextRendererLayer l in layers ) {
+			if ( !ownMaterials ) l.guiText.material = new Material( l.guiText.material );
+			l.guiText.material.SetColor( "_Color", color );
+		}
+		ownMaterials = true;
 	}
 
 	/// <summary>

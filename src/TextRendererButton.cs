@@ -59,6 +59,6 @@ public class TextRendererButton : TextRenderer {
 	}
 
 	private void ShowColor( Color color ) {
-		foreach ( TextRendererLayer l in layers ) l.guiText.material.SetColor( "_Color", color );
+		SetLayerColor( color );
 	}
 }

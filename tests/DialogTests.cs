@@ -144,7 +144,7 @@ public class DialogTests : GameTest
 		Go();
 		Listen("chose", "end-conversation");
 		Talk(@"<scene name='intro' waitForEvent='ready'><line>Well?</line>
-<option goto='a' variableChange='conway-limp=true' event='chose' speaker='me'>Limp at {odometer}</option><option goto='a' condition='conway-limp'>Hidden</option></scene>
+<option goto='a' variableChange='conway-limp=true' event='chose' speaker='me'>Limp at {odometer}</option><option goto='a' condition='conway-limp'>Hidden</option><option goto='a'>Stay</option></scene>
 <scene name='a'><line>So you limp.</line><option goto='travel:Hotmk' insertedText='We leave.'>Leave</option></scene>");
 		See("Well?");
 		Host.Run(1);
@@ -152,7 +152,15 @@ public class DialogTests : GameTest
 		EventManager.TriggerEvent("ready");
 		TextRendererButton b = Point("Limp at 0");
 		Assert.DoesNotContain("Hidden", Shown());
-		Assert.Equal(new Color(0f, 1f, 0.53f, 1f), b.layers[0].guiText.material.GetColor("_Color"));
+		// The answer under the cursor alone shows the hover colour; off it, every answer shows the text colour.
+		Color hover = new Color(0f, 1f, 0.53f, 1f), text = new Color(0.87f, 0.67f, 0.27f, 1f);
+		TextRendererButton[] answers = Object.FindObjectsOfType(typeof(TextRendererButton)).Cast<TextRendererButton>().Where(x => x.clickAction != null).ToArray();
+		Assert.Equal(2, answers.Length);
+		Assert.All(answers, a => Assert.Equal(a == b ? hover : text, a.layers[0].guiText.material.GetColor("_Color")));
+		Host.MoveMouse(0, 0);
+		Host.Step(2);
+		Assert.All(answers, a => Assert.Equal(text, a.layers[0].guiText.material.GetColor("_Color")));
+		Point("Limp at 0");
 		Click();
 		Assert.Equal("true", GameStateManager.main.GetGameVar("conway-limp").ToString());
 		Assert.Equal(new[] { "chose" }, heard);
