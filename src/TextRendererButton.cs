@@ -17,7 +17,7 @@ public class TextRendererButton : TextRenderer {
 		get { return hoverColor; }
 		set {
 			hoverColor = value;
-			if ( hovered ) ShowColor( value );
+			if ( hovered ) SetLayerColor( value );
 		}
 	}
 
@@ -44,21 +44,17 @@ public class TextRendererButton : TextRenderer {
 
 	void OnCursorEnter() {
 		hovered = true;
-		ShowColor( hoverColor );
+		SetLayerColor( hoverColor );
 	}
 
 	void OnCursorExit() {
 		hovered = false;
-		ShowColor( TextColor );
+		SetLayerColor( TextColor );
 	}
 
 	void OnCursorUpAsButton() {
 		if ( clickAction != null ) {
 			clickAction();
 		}
-	}
-
-	private void ShowColor( Color color ) {
-		SetLayerColor( color );
 	}
 }
