@@ -165,9 +165,11 @@ public class Actor : MonoBehaviour
     else
       this.modal.visible = false;
 
-    // A pending action lasts one Update; if it could not run it is dropped.
+    // A pending action lasts one Update, and so does Trigger's force; if it could not run it is
+    // dropped.
     this.pendingAction = false;
     this.pendingActionName = null;
+    this.forceTrigger = false;
   }
 
   public void LateUpdate()

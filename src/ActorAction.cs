@@ -25,6 +25,7 @@ public abstract class ActorAction : MonoBehaviour
   protected bool movingPlayer;
   protected bool playerReady;
   protected bool cameraReady;
+  protected bool releasing;
   
   /// <summary>
   /// Runs OnActionReady once per lock: both flags must be set and are cleared right after.
@@ -52,6 +53,7 @@ public abstract class ActorAction : MonoBehaviour
     // reset lock / release state
     this.cameraReady = false;
     this.playerReady = false;
+    this.releasing = false;
     
     // The marker is stopped before the player is moved and locked after the move's drop.
     if (Marker.main != null)
@@ -75,12 +77,14 @@ public abstract class ActorAction : MonoBehaviour
   }
   
   /// <summary>
-  /// Ignored unless this is the actor's active action, so repeated or foreign calls do nothing.
+  /// Ignored unless this is the actor's active action and not yet releasing, so repeated or
+  /// foreign calls do nothing.
   /// </summary>
   public virtual void Release()
   {
-    if (this.actor && this.actor.activeAction == this)
+    if (this.actor && this.actor.activeAction == this && !this.releasing)
     {
+      this.releasing = true;
       this.cameraReady = false;
       this.playerReady = false;
       

@@ -134,7 +134,7 @@ public class AudioManager : MonoBehaviour {
 
 	public static void FadeTagToTarget(string tag, float duration, float targetVolume, bool invert = false) {
 		foreach (PlayingSound p in instance.sounds) {
-			if (p.tags.Contains(tag) || (invert && (!p.tags.Contains(tag)))) {
+			if (p.tags.Contains(tag) != invert) {
 				instance.StartCoroutine(SoundUtils.FadeAudioSource(p.source, p.source.volume, targetVolume, duration));
 			}
 		}
@@ -196,13 +196,14 @@ public class AudioManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The last idle source in the pool wins. Its pitch and volume are reset because a previous
-	/// sound may have changed them.
+	/// The last idle source in the pool wins; a paused one is not idle, since unpause resumes it.
+	/// Its pitch and volume are reset because a previous sound may have changed them, and the
+	/// finished sound that held it leaves the list.
 	/// </summary>
 	AudioSource GetAudioSource() {
 		AudioSource found = null;
 		foreach (AudioSource a in audioSourcePool) {
-			if (!a.isPlaying) {
+			if (!a.isPlaying && !sounds.Exists(s => s.source == a && s.paused)) {
 				found = a;
                 found.pitch = 1;
                 found.volume = 1;
@@ -213,6 +214,7 @@ public class AudioManager : MonoBehaviour {
 			// With no idle source, the pool grows by one, and it never shrinks.
 			found = gameObject.AddComponent<AudioSource>();
 		}
+		sounds.RemoveAll(s => s.source == found);
 
 		if (!audioSourcePool.Contains(found)) {
 			audioSourcePool.Add(found);

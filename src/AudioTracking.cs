@@ -90,7 +90,7 @@ public class PlayingSound {
 	}
 
     public IEnumerator FadeOut(float duration) {
-        if(isFading) {
+        while(isFading) {
             yield return null;
         }
         isFading = true;
@@ -104,10 +104,11 @@ public class PlayingSound {
             yield return null;
         }
         Volume = 0;
+        isFading = false;
     }
 
     public IEnumerator FadeIn(float duration) {
-        if(isFading) {
+        while(isFading) {
             yield return null;
         }
         isFading = true;
@@ -118,10 +119,11 @@ public class PlayingSound {
             yield return null;
         }
         Volume = baseVolume;
+        isFading = false;
     }
 
     public IEnumerator FadeTo(float duration, float target) {
-        if(isFading) {
+        while(isFading) {
             yield return null;
         }
         isFading = true;
@@ -133,5 +135,6 @@ public class PlayingSound {
             yield return null;
         }
         Volume = target;
+        isFading = false;
     }
 }

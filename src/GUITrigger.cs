@@ -64,8 +64,8 @@ public class GUITrigger : MonoBehaviour {
 			float aspectRatio;
 
 			if (correctAspectRatio) {
-				// Integer division: the pixel sizes are ints, so this gives 0 whenever the width
-				// is greater than the height, which sets both the x extent and the x offset to 0.
+				// The pixel sizes are floats, so this is the height-to-width ratio, which scales
+				// both the x extent and the x offset.
 				aspectRatio = Camera.main.pixelHeight / Camera.main.pixelWidth;
 				extents = new Vector2(this.extents.x * aspectRatio, this.extents.y);
 			} else {

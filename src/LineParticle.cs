@@ -127,9 +127,9 @@ public class LineParticleSystem : Line {
 		bounds = new Bounds( Vector3.zero, Vector3.zero );
 		foreach ( LineParticle particle in particles ) {
 			if ( particle.active ) {
-				// Stored in local space because Line.isVisible moves these points back to world
-				// space.
-				bounds.Encapsulate( transform.InverseTransformPoint( particle.position ) );
+				// Particle positions are local already, as Line.isVisible expects: it moves these
+				// points to world space.
+				bounds.Encapsulate( particle.position );
 			}
 		}
 	}

@@ -6,12 +6,12 @@ using UnityEngine;
 public class MarkerStake : Line {
     public override Vector3 GetMinPoint ()
     {
-        return new Vector3(0.05f, -0.05f, 0f);
+        return new Vector3(-0.05f, -0.05f, 0f);
     }
 
     public override Vector3 GetMaxPoint ()
     {
-        return new Vector3(-0.05f, 0.05f, 0.6f);
+        return new Vector3(0.05f, 0.05f, 0.6f);
     }
 
     public override void OnDrawLines ()

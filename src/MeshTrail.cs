@@ -39,8 +39,6 @@ public class MeshTrail : MonoBehaviour {
 	}
 
 	public void LateUpdate() {
-		// Drawing starts from the cursor as it stood before this frame's possible step back.
-		int j = this.frameCursor;
 		int layer = this.gameObject.layer;
 		MaterialPropertyBlock props = new MaterialPropertyBlock();
 		float baseFade = this.baseMaterial.GetFloat(this.fadePropertyName);
@@ -58,6 +56,8 @@ public class MeshTrail : MonoBehaviour {
 				this.skin.BakeMesh(this.meshArray[this.frameCursor]);
 			this.timeElapsed -= this.timeStep;
 		}
+		// Drawing starts from the cursor after this frame's possible step back: the newest snapshot.
+		int j = this.frameCursor;
 		for (int i = 0; i < this.frameCount; i++) {
 			// The fade falls off by the square; with 4 frames the factors are 1, 0.5625, 0.25 and
 			// 0.0625.

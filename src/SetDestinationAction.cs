@@ -7,7 +7,8 @@ public class SetDestinationAction : ActorAction
   
   public override void OnActionReady()
   {
-    Marker.main.Drop (destination.position, true, true);
+    if (Marker.main != null)
+      Marker.main.Drop (destination.position, true, true);
 
     // With a timeout the marker unlocks at once and Release waits that many seconds.
     if (this.unlockTimeout > 0)

@@ -59,6 +59,7 @@ public class EffectsTests : GameTest
 		system.acceleration = new Vector3(0, 2, 0);
 		system.maxPositionRandom = new Vector3(1, 0, 0);
 		system.particleLength = 0.5f;
+		system.transform.position = new Vector3(3, 5, 0);
 		Levels.Wake();
 		Host.Step(30);
 		List<LineParticle> particles = Field<List<LineParticle>>(system, "particles");
@@ -275,6 +276,27 @@ public class EffectsTests : GameTest
 		Host.Run(8.1f);
 		Assert.Equal(0.05f, hum.volume, 3);
 		Assert.Equal(0.35f, organ.volume, 2);
+	}
+
+	[Fact]
+	public void PooledSoundsKeepTheirOwnTagsAndPauses()
+	{
+		Storage();
+		PlayingSound a = AudioManager.PlayClip(Host.CreateAudioClip("a"), false, 0.5f), b = AudioManager.PlayClip(Host.CreateAudioClip("b"), true, 0.5f);
+		a.tags.Add("a");
+		b.tags.Add("b");
+		Host.Run(1.5f);
+		PlayingSound c = AudioManager.PlayClip(Host.CreateAudioClip("c"), true, 0.5f);
+		Assert.Same(a.source, c.source);
+		AudioManager.FadeTagToTarget("b", 0.1f, 0.2f, true);
+		AudioManager.FadeOutTag("a", 0.1f);
+		Host.Run(0.5f);
+		Assert.Equal(new[] { 0.5f, 0.2f }, new[] { b.Volume, c.Volume });
+		EventManager.TriggerEvent("pause");
+		AudioManager.PlayClip(Host.CreateAudioClip("d"), false, 1);
+		EventManager.TriggerEvent("unpause");
+		Assert.True(b.source.isPlaying && c.source.isPlaying);
+		Assert.Equal("bc", b.source.clip.name + c.source.clip.name);
 	}
 
 	[Fact]

@@ -211,6 +211,11 @@ public class InteractionTests : GameTest
 		post.Trigger("travel");
 		Host.Step();
 		Near(V(4, 4), player.destination);
+		// With no marker in the scene the action still ends.
+		Object.Destroy(marker.gameObject);
+		post.Trigger("go");
+		Host.Run(3);
+		Assert.Null(post.activeAction);
 	}
 
 	[Fact]
