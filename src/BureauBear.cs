@@ -73,7 +73,7 @@ public class BureauBear : MonoBehaviour
 
         while(true)
         {
-            pointOfInterest = pois[(int)(Random.value * pois.Length)];
+            pointOfInterest = pois[Random.Range(0, pois.Length)];
             // Integer overload: each point is held for 5 to 14 whole seconds.
             yield return new WaitForSeconds(Random.Range(5, 15));
         }

@@ -21,9 +21,10 @@ public class BureauCrab : MonoBehaviour
     public void Start()
     {
         // Spawns at ground level at a random spot within the ranges, facing a whole-degree heading
-        // from 0 to 359.
+        // from 0 to 359, and sets off that way.
         transform.position = new Vector3(Random.Range(xRange.x, xRange.y), 0.0f, Random.Range(zRange.x, zRange.y));
         transform.localEulerAngles = new Vector3(0.0f, Random.Range(0, 360), 0.0f);
+        direction = transform.forward;
         
         Clip();
     }

@@ -7,12 +7,12 @@ public class BureauEmergencyIconLines : GUILine
     /// </summary>
     public override Vector3 GetMinPoint()
     {
-        return new Vector3(1.0f, -1.0f, 0.0f);
+        return new Vector3(-1.0f, -1.0f, 0.0f);
     }
     
     public override Vector3 GetMaxPoint()
     {
-        return new Vector3(-1.0f, 1.0f, 0.0f);
+        return new Vector3(1.0f, 1.0f, 0.0f);
     }
     
     public override void OnDrawLines()

@@ -192,6 +192,7 @@ public class BureauMusician : MonoBehaviour
 		playingChords.weight *= playingChordsWeight;
 
 		grillTongs.localScale = Vector3.one * Mathf.Lerp(1f, 0f, activityBlend);
+		grilling.weight = Mathf.Lerp(1f, 0f, activityBlend);
 	}
 
 	public void UseGrill()

@@ -23,10 +23,9 @@ public class BureauMusicianSound : MonoBehaviour {
 		float elapsed = 0;
 		int index = 0;
 
-		// Stops before the last entry, so the final time never fires. With zero or one entries
-		// nothing fires. At most one change fires per frame, and the times must ascend in seconds
-		// from the music start.
-		while (index < chordChangeTimes.Length - 1)
+		// Each entry fires once; with zero entries nothing fires. At most one change fires per
+		// frame, and the times must ascend in seconds from the music start.
+		while (index < chordChangeTimes.Length)
 		{
 			elapsed += Time.deltaTime;
 			if (elapsed > chordChangeTimes[index])

@@ -41,6 +41,11 @@ public class BureauStandingWorker : BureauWorker
 
 			localEulers.x = Mathf.Clamp(localEulers.x, -watchTurnAngle, watchTurnAngle);
 		}
+		else if (localEulers.x > 180f)
+		{
+			// the same range as while watching, so the smoothing takes the short way back
+			localEulers.x = -(360f - localEulers.x);
+		}
 
 		turnEulers = Vector3.SmoothDamp(turnEulers, localEulers, ref turnVelocity, 1f);
 

@@ -271,7 +271,8 @@ public class BureauPeopleTests : GameTest
 		True(sit.isWatching && stand.isWatching && sit.watchTarget == p.focus && stand.watchTarget == p.focus && poi.All(x => x.poi == p.focus));
 		Run(4);
 		Equal(new[] { 45f, -24 }, new[] { sit.transform.eulerAngles.y, stand.torso.eulerAngles.x - 360 }.Select(f => System.MathF.Round(f)));
-		Run(4);
+		// Turning back, the torso takes the short way.
+		True(Enumerable.Range(0, 40).All(i => { Run(0.1f); float x = stand.torso.localEulerAngles.x; return x < 1 || x > 330; }));
 		True(!sit.isWatching && !stand.isWatching && sit.watchTarget == sit.defaultTarget && stand.watchTarget == null && poi[1].poi == stand.defaultTarget);
 		// A suppressed trigger turns nobody; a manual clerk is left alone and keeps the first of two Watch calls; leaving ends a visit.
 		Visit(false, 0.1f);

@@ -172,7 +172,7 @@ public class BureauTests : GameTest
 		Run(2.5f);
 		True(heard.Contains("enable-cursor") && !Actor.suppressAll);
 		Run(251.8f);
-		True(musician.isPerforming && !heard.Contains("stop-pipe-organ"));
+		True(musician.isPerforming && !heard.Contains("stop-pipe-organ") && heard.Count(h => h == "organ-chord-change") == 3);
 		Run(0.2f);
 		True(!musician.isPerforming && heard.Last() == "stop-pipe-organ");
 		Run(3.8f);
