@@ -52,8 +52,13 @@ public class BreakdownDialogSequencing : MonoBehaviour
 			StartCoroutine(RunMotorcycleReturnSequence());	
 		});
 		
+		EventManager.AddEventListener("start-conversation", () => {
+			dialogRunning = true;
+		});
+		
 		// After any conversation ends, every listed actor is marked dirty.
 		EventManager.AddEventListener("end-conversation", () => {
+			dialogRunning = false;
 			foreach (Actor actor in actors)
 			{
 				actor.SetDirty();

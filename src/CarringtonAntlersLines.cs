@@ -5,7 +5,7 @@ public class CarringtonAntlersLines : Line
 	public override Vector3 GetMinPoint()
 	{
 		Vector3 output = new Vector3(
-			1.101539f,
+			-0.105002f,
 			-0.705475f,
 			-0.025300f);
 		return output;
@@ -14,7 +14,7 @@ public class CarringtonAntlersLines : Line
 	public override Vector3 GetMaxPoint()
 	{
 		Vector3 output = new Vector3(
-			-0.105002f,
+			1.101539f,
 			0.705475f,
 			0.396872f);
 		return output;

@@ -99,6 +99,10 @@ public class ConwayLimp : MonoBehaviour {
 	}
 	
 	public void EnableLimp() {
+		// Already limping: the settings saved by the first enable stay.
+		if (limpEnabled)
+			return;
+		
 		// Mobility 0 holds the character to walking while limping.
 		manager.SetMobility(0f);
 		skinnedMeshRenderer.sharedMesh = meshWithoutHat;
@@ -135,7 +139,7 @@ public class ConwayLimp : MonoBehaviour {
 		
 		limpEnabled = false;
 		
-		// Restores the values saved by the most recent EnableLimp, or by Start if it never ran.
+		// Restores the values saved when the limp began, or by Start if it never did.
 		manager.platform.autoRotateThreshold = platformAutoRotateThreshold;
 		manager.platform.minSpeed = platformMinSpeed;
 		manager.platform.maxSpeed = platformMaxSpeed;

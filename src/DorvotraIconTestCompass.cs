@@ -12,12 +12,12 @@ public class DorvotraIconTestCompass : GUILine
     /// </summary>
     public override Vector3 GetMinPoint() 
 	{
-		return new Vector3(1.002502f, -1.001659f, 0f);
+		return new Vector3(-1.000000f, -1.001659f, 0f);
 	}
 	
 	public override Vector3 GetMaxPoint() 
 	{
-		return new Vector3(-1.000000f, 0.992256f, 0f);
+		return new Vector3(1.002502f, 0.992256f, 0f);
 	}
 	
     public override void OnDrawLines()

@@ -21,6 +21,11 @@ public class ElkhornMineRemainsWaves : MonoBehaviour {
 
 	protected Vector3 lastPosition;
 
+	public void Start () {
+		// Seeded so the first frame measures no motion.
+		lastPosition = origin.position;
+	}
+
 	public void Update () {
 		Vector3 p = origin.position;
 		Vector3 l = origin.position - lastPosition;

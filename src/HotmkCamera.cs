@@ -106,7 +106,10 @@ public class HotmkCamera : MonoBehaviour
 		towardsPlayer.y = 0;
 		towardsPlayer.Normalize();
 
-		// Clears no velocities, so Update's smoothing keeps whatever speed it had before the snap.
+		// Clears the velocities too, so Update's smoothing starts from rest after the snap.
+		orbitForwardVelocity = Vector3.zero;
+		orbitFactorVelocity = 0;
+		normalizedLocationVelocity = 0;
 		orbitForward = atTop ? towardsPlayer : (player.transform.position.z < 0 ? -Vector3.forward : Vector3.forward);
 		orbitFactor = atTop ? 1 : 0;
 		fov = atTop ? 7 : 10;

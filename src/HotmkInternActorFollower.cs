@@ -27,6 +27,6 @@ public class HotmkInternActorFollower : MonoBehaviour {
         
         // Moves the collider centre back by the same offset, so the trigger area stays at the
         // target while the body sits nearer the camera.
-        sphereCollider.center = Vector3.Lerp(sphereCollider.center, target.position - positionWithOffsetFromCamera + initialColliderOffset, Time.deltaTime * smoothingRate);
+        sphereCollider.center = Vector3.Lerp(sphereCollider.center, transform.InverseTransformPoint(target.position) - transform.InverseTransformPoint(positionWithOffsetFromCamera) + initialColliderOffset, Time.deltaTime * smoothingRate);
 	}
 }

@@ -84,7 +84,7 @@ public class JulianOverworldBird : MonoBehaviour
 			float d = Vector3.Distance(tref, pref);
 			
 			// If we're not in central mode (e.g. at the center of the circle) and our distance is less than a quarter radius, go to central mode
-			if(!atCenter && d < 0.25f)
+			if(!atCenter && d < orbitRadius * 0.25f)
 			{
 				atCenter = true;
 				

@@ -11,12 +11,12 @@ public class JulianOverworldCompass : GUILine
 	/// </summary>
 	public override Vector3 GetMinPoint()
 	{
-		return new Vector3(1.002502f, -1.001659f, 0);
+		return new Vector3(-1f, -1.001659f, 0);
 	}
 
 	public override Vector3 GetMaxPoint()
 	{
-		return new Vector3(-1f, 0.992256f, 0);
+		return new Vector3(1.002502f, 0.992256f, 0);
 	}
 
 	public override void OnDrawLines()

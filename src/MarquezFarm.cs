@@ -41,6 +41,7 @@ public class MarquezFarm : MonoBehaviour
     protected Transform mist;
 
     protected Transform tvImageDetail;
+    protected float tvImageDetailAlbedo;
 
     protected Transform truckBody;
     protected Transform truckGlow;
@@ -106,6 +107,7 @@ public class MarquezFarm : MonoBehaviour
 
         mist = transform.Find("MarquezFarmBackdrop/Mist");
         tvImageDetail = transform.Find("MarquezFarmHouse/TvImageDetail");
+        tvImageDetailAlbedo = tvImageDetail.renderer.material.GetFloat("_Albedo");
 
         truckBody = transform.Find("MarquezFarmForeground/Truck/TruckBody");
         truckGlow = transform.Find("MarquezFarmForeground/Truck/TruckGlow");
@@ -181,8 +183,8 @@ public class MarquezFarm : MonoBehaviour
         mist.renderer.material.mainTextureOffset = new Vector2(Time.time * 0.002f, 0.0f);
         float mistAmount = noise1.Linear(Time.time * 10.0f) * 0.1f;
 
-        // Subtracts from whatever _Albedo value the material holds this frame.
-        tvImageDetail.renderer.material.SetFloat("_Albedo", tvImageDetail.renderer.material.GetFloat("_Albedo") - mistAmount);
+        // Subtracts from the _Albedo value the material held at start.
+        tvImageDetail.renderer.material.SetFloat("_Albedo", tvImageDetailAlbedo - mistAmount);
 
         float truckOffset = (noise1.Linear(Time.time * 8.0f) * 2.0f - 1.0f) * 0.015f;
         truckBody.localPosition = new Vector3(0.0f, 0.0f, truckOffset);

@@ -33,6 +33,8 @@ public class MeteorCraterBystander : MonoBehaviour {
 		}
 		// When not watching, eulers is the current animated pose, so the torso eases back over
 		// about one second.
+		// Each angle is taken the short way round from the current one, so a wrap past 0/360 is no spin.
+		eulers = turnEulers + new Vector3(Mathf.DeltaAngle(turnEulers.x, eulers.x), Mathf.DeltaAngle(turnEulers.y, eulers.y), Mathf.DeltaAngle(turnEulers.z, eulers.z));
 		turnEulers = Vector3.SmoothDamp(turnEulers, eulers, ref turnVelocity, 1);
 		torso.localEulerAngles = turnEulers;
 	}
@@ -51,8 +53,11 @@ public class MeteorCraterBystander : MonoBehaviour {
 	}
 	
 	private void Unwatch () {
-		// Unwatch is ignored while a Watch is still pending, so a quick exit can leave the
-		// bystander watching.
+		// A Watch still pending is called off, so a quick exit leaves the bystander as it was.
+		if (watchDispatched && !isWatching) {
+			StopAllCoroutines();
+			watchDispatched = false;
+		}
 		if (isWatching && !watchDispatched) {
 			watchDispatched = true;
 			StartCoroutine(TimeUtils.Delay(delegate {

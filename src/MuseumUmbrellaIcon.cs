@@ -7,13 +7,12 @@ public class MuseumUmbrellaIcon : GUILine
 {
     public override Vector3 GetMinPoint()
     {
-        // The min and max points are reversed on x, so the bounds run from x = 1 down to x = -1.
-        return new Vector3(1, -1, 0);
+        return new Vector3(-1, -1, 0);
     }
     
     public override Vector3 GetMaxPoint()
     {
-        return new Vector3(-1, 1, 0);
+        return new Vector3(1, 1, 0);
     }
 
     public override void OnDrawLines()

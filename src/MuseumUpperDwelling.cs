@@ -63,6 +63,7 @@ public class MuseumUpperDwelling : MonoBehaviour
 			}
 		}
 		if (nextPhase != null) {
+			phaseIndex = System.Array.IndexOf(phases, nextPhase);
 			gameObject.SendMessage("OnDwellingPhase", nextPhase.label, SendMessageOptions.DontRequireReceiver);
 			foreach (GameObject gameObject in nextPhase.gameObjects)
 				gameObject.SetActive(true);
@@ -85,6 +86,7 @@ public class MuseumUpperDwelling : MonoBehaviour
 			}
 		}
 		if (nextPhase != null) {
+			phaseIndex = index;
 			gameObject.SendMessage("OnDwellingPhase", nextPhase.label, SendMessageOptions.DontRequireReceiver);
 			foreach (GameObject gameObject in nextPhase.gameObjects)
 				gameObject.SetActive(true);

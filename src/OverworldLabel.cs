@@ -60,10 +60,14 @@ public class OverworldLabel : MonoBehaviour
         
         titleStack.Remove(title);
         
-        // When the last title is popped the current one stays on screen.
+        // When the last title is popped the current one stays on screen until the next push.
         if (currentTitle == title && titleStack.Count > 0)
         {
             SetTitle(titleStack[titleStack.Count - 1]);
+        }
+        else if (titleStack.Count == 0)
+        {
+            currentTitle = string.Empty;
         }
     }
 }

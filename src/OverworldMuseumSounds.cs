@@ -16,8 +16,9 @@ public class OverworldMuseumSounds : MonoBehaviour
 		{
 			EventManager.TriggerEvent("fade-out-road-sounds");
             museumAmbienceTargetVolume = 1.5f;
-            // Starts at volume 0 and is faded up towards 1.5 in Update.
-            museumAmbiencePlayer = AudioManager.PlayClip(museumAmbience, true, 0);
+            // Starts at volume 0 and is faded up towards 1.5 in Update; a loop still playing is kept.
+            if (museumAmbiencePlayer == null)
+                museumAmbiencePlayer = AudioManager.PlayClip(museumAmbience, true, 0);
 		});
 		
 		EventManager.AddEventListener("fade-out-museum-sound", delegate()

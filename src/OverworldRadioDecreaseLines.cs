@@ -8,12 +8,12 @@ public class OverworldRadioDecreaseLines : GUILine
 	public override Vector3 GetMinPoint ()
 	{
 		// Bounds span the horizontal stroke from x -10 to 10.
-		return new Vector3(10,0,0);
+		return new Vector3(-10,0,0);
 	}
 
 	public override Vector3 GetMaxPoint ()
 	{
-		return new Vector3(-10,0,0);
+		return new Vector3(10,0,0);
 	}
 
 	public override void OnDrawLines()

@@ -8,12 +8,12 @@ public class OverworldRadioIncreaseLines : GUILine
 	public override Vector3 GetMinPoint ()
 	{
 		// Bounds cover both strokes, from -10 to 10 on each axis.
-		return new Vector3(10,-10,0);
+		return new Vector3(-10,-10,0);
 	}
 
 	public override Vector3 GetMaxPoint ()
 	{
-		return new Vector3(-10,10,0);
+		return new Vector3(10,10,0);
 	}
 
 	public override void OnDrawLines()

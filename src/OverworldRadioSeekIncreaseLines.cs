@@ -8,12 +8,12 @@ public class OverworldRadioSeekIncreaseLines : GUILine
 	public override Vector3 GetMinPoint ()
 	{
 		// Bounds enclose the chevron, which spans x 0 to 10 and y -10 to 10.
-		return new Vector3(10,-10,0);
+		return new Vector3(0,-10,0);
 	}
 
 	public override Vector3 GetMaxPoint ()
 	{
-		return new Vector3(0,10,0);
+		return new Vector3(10,10,0);
 	}
 
 	public override void OnDrawLines()

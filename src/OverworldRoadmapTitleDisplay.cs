@@ -64,10 +64,14 @@ public class OverworldRoadmapTitleDisplay : MonoBehaviour
 
         titleStack.Remove(title);
 
-        // Popping the last title leaves it displayed.
+        // Popping the last title leaves it displayed until the next title is pushed.
         if (currentTitle == title && titleStack.Count > 0)
         {
             SetTitle(titleStack[titleStack.Count - 1]);
+        }
+        else if (titleStack.Count == 0)
+        {
+            currentTitle = string.Empty;
         }
     }
 }

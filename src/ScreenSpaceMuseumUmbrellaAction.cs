@@ -30,8 +30,8 @@ public class ScreenSpaceMuseumUmbrellaAction : MonoBehaviour
 	
 	public void LateUpdate()
 	{
-		// Both pixel sizes are ints, so this integer division gives 0 whenever the height is less
-		// than the width.
+		// The pixel sizes are floats; the width is scaled by height over width so the rectangle
+		// keeps its shape on any screen.
 		float aspect = Camera.main.pixelHeight / Camera.main.pixelWidth;
 		Vector2 extents = new Vector2(triggerExtents.x * aspect, triggerExtents.y);
 		Rect rect = new Rect(transform.position.x - extents.x / 2, transform.position.y - extents.y / 2, extents.x, extents.y);

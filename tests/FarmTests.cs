@@ -38,11 +38,10 @@ public partial class FarmTests
 		farm.SetTimeImmediately(0.7f);
 		True(Farm().normalizedTime == 0.7f && farm.timeVelocity == 0);
 		Camera.main.transform.position = V(1, 2, 3);
-		Material tv = P("TvImageDetail").renderer.material;
-		tv.SetFloat("_Albedo", 0.5f);
 		Host.Step();
 		Equal(V(1, 2, 3), P("MarquezFarmCameraBackdrop").position);
-		Equal(0.5f - Tri(Time.time * 10) * 0.1f, tv.GetFloat("_Albedo"), 5);
+		// The material's own albedo, 0 here, less the mist.
+		Equal(-Tri(Time.time * 10) * 0.1f, P("TvImageDetail").renderer.material.GetFloat("_Albedo"), 5);
 		Equal((Tri(Time.time * 8) * 2 - 1) * 0.015f, P("TruckGlow").localPosition.z, 5);
 		farm.EnableWindowActors();
 		farm.OnLightswitch();

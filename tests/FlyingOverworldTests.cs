@@ -205,6 +205,18 @@ public class FlyingOverworldTests : GameTest
 		Near(V(0, 8), bird.target.position);
 	}
 
+	// Circling within a quarter of a wide orbit centres the bird, and then the chase ends.
+	[Fact]
+	public void AWideOrbitEndsTheChase()
+	{
+		Flight();
+		(bird.orbitRadius, bird.transform.position, bird.target.position) = (8, V(0, 0), V(4, 0));
+		Go();
+		bird.HitTarget();
+		Host.Run(4);
+		Assert.False(bird.hitTarget);
+	}
+
 	// Forced into screen space from the start.
 	[Fact]
 	public void FollowWithCameraAndCompass()

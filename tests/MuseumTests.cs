@@ -402,6 +402,10 @@ public class MuseumTests : GameTest
 		Assert.Equal("bc", probe.got);
 		d.SetPhase("a");
 		Assert.Equal("a", Showing(d));
+		d.NextPhase();
+		d.SetPhase(0);
+		d.NextPhase();
+		Assert.Equal("b", Showing(d));
 		d.SetPhase(1);
 		Assert.Equal("b", Showing(d));
 		d.SetPhase("none");

@@ -203,8 +203,8 @@ public class OverworldTests : GameTest
 		Assert.True(c.isTrigger && c.sharedMesh == main.GetComponent<MeshFilter>().sharedMesh && !main.renderer.enabled);
 		Assert.Equal(new Vector3(6, 0, 2), c.bounds.size);
 
-		string[] shown = new[] { 0f, 4, 7, 12 }.Select(x => { Put(x); return label.labelText.text + heard.Distinct().Count(); }).ToArray();
-		Assert.Equal(new[] { "MAIN ST1", "MAIN ST2", "ROUTE ZERO2", "ROUTE ZERO2" }, shown);
+		string[] shown = new[] { 0f, 4, 7, 12, 0 }.Select(x => { Put(x); return label.labelText.text + heard.Distinct().Count(); }).ToArray();
+		Assert.Equal(new[] { "MAIN ST1", "MAIN ST2", "ROUTE ZERO2", "ROUTE ZERO2", "MAIN ST2" }, shown);
 		Assert.Equal("overworld-busy-highway", heard[0]);
 
 		display.PushTitle("a");
@@ -212,6 +212,8 @@ public class OverworldTests : GameTest
 		display.PopTitle("a");
 		display.PopTitle("Route 9");
 		Assert.Equal("ROUTE 9", display.textRenderer.layers[0].guiText.text);
+		display.PushTitle("a");
+		Assert.Equal("A", display.textRenderer.layers[0].guiText.text);
 	}
 
 	[Fact]
@@ -274,9 +276,10 @@ public class OverworldTests : GameTest
 		at("play-guitar-sound", 8, "- - - - - 40 -");
 		Assert.Equal(0.7f, Src(c[5]).pitch);
 		at("play-museum-sound", 8, "- - - - - 40 100");
+		at("play-museum-sound", 0, "- - - - - 40 100");
 		at("fade-out-guitar-sound", 4, "- - - - - - 100");
 		at("fade-out-museum-sound", 4, "- - - - - - -");
-		Assert.Equal("fade-out restore restore fade-out restore", string.Join(" ", heard).Replace("-road-sounds", ""));
+		Assert.Equal("fade-out restore restore fade-out fade-out restore", string.Join(" ", heard).Replace("-road-sounds", ""));
 	}
 
 	[Fact]
