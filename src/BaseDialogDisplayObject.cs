@@ -46,6 +46,7 @@ public class BaseDialogDisplayObject {
 
 	public void DisplayTextInstantly(){
 		TextRenderer textRenderer = GetTextRenderer ();
+		textRenderer.Clear();
 		textRenderer.Parse (text);
 		currentText = text;
 		textComplete = true;

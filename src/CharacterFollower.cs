@@ -86,6 +86,7 @@ public class CharacterFollower : MonoBehaviour {
 				case CharacterFollowerState.Idling:
 					if (distance > maxRange) {
 						agent.SetDestination(followPosition);
+						followerIdleTime = 0;
 						state = CharacterFollowerState.Following;
 					}
 					break;

@@ -33,6 +33,8 @@ public class CharacterManager : MonoBehaviour
 	protected bool platformAutoRotate;
 	
 	protected bool poiManual;
+	protected bool poiManualSaved;
+	protected bool platformMobilitySaved;
 	
 	protected float lastRemainingDistance;
 	protected float timeSpentNotMoving;
@@ -93,11 +95,13 @@ public class CharacterManager : MonoBehaviour
 	
 	protected void Dispatch()
 	{
-		if (targetAction != null)
-		{
-			targetAction();
-		}
+		// Cleared before the call, so an action that queues a new move keeps that move's action.
+		System.Action action = targetAction;
 		targetAction = null;
+		if (action != null)
+		{
+			action();
+		}
 	}
 	
 	public void Update()
@@ -127,7 +131,7 @@ public class CharacterManager : MonoBehaviour
 			transform.position = Vector3.MoveTowards(transform.position, targetPosition, Time.deltaTime * linearSpeed);
 			
 			float distance = Vector3.Distance(transform.position, targetPosition);
-			if (distance < minDistance)
+			if (distance < 0.001f)
 			{
 				applyingFinalPosition = false;
 				applyingFinalRotation = true;
@@ -230,8 +234,10 @@ public class CharacterManager : MonoBehaviour
 			// direction, so the final slide comes in from behind.
 			agent.SetDestination(targetPosition - (targetForward + direction) * leeway);
 			
-			// autoRotate is saved here and restored only when the move finishes or times out.
-			platformAutoRotate = platform.autoRotate;
+			// autoRotate is saved by the first move only, and restored when the move finishes, times
+			// out or is cleared.
+			if (!isMoving)
+				platformAutoRotate = platform.autoRotate;
 			platform.autoRotate = false;
 			
 			timeSpentNotMoving = 0.0f;
@@ -271,9 +277,10 @@ public class CharacterManager : MonoBehaviour
 	
 	public void LookAt(Transform t)
 	{
-		// Saves the previous manual flag so ClearLook can restore it; calling twice without
-		// ClearLook overwrites the saved value with true.
-		poiManual = poi.manual;
+		// Saves the previous manual flag once, so ClearLook restores it after several LookAt calls.
+		if (!poiManualSaved)
+			poiManual = poi.manual;
+		poiManualSaved = true;
 		poi.manual = true;
 		poi.poi = t;
 	}
@@ -288,13 +295,20 @@ public class CharacterManager : MonoBehaviour
 	
 	public void SetMobility(float m)
 	{
-		// Same save-once pattern as LookAt: a second SetMobility loses the original value.
-		platformMobility = platform.mobility;
+		// Same save-once pattern as LookAt: ClearMobility restores the original value.
+		if (!platformMobilitySaved)
+			platformMobility = platform.mobility;
+		platformMobilitySaved = true;
 		platform.mobility = m;
 	}
 	
 	public void ClearMove()
 	{
+		if (isMoving)
+		{
+			platform.idleFactor = 1.0f;
+			platform.autoRotate = platformAutoRotate;
+		}
 		isMoving = false;
 		movingToDestinationLeeway = false;
 		movingToDestination = false;
@@ -307,6 +321,7 @@ public class CharacterManager : MonoBehaviour
 	{
 		poi.poi = null;
 		poi.manual = poiManual;
+		poiManualSaved = false;
 	}
 	
 	public void ClearFollow()
@@ -320,5 +335,6 @@ public class CharacterManager : MonoBehaviour
 	public void ClearMobility()
 	{
 		platform.mobility = platformMobility;
+		platformMobilitySaved = false;
 	}
 }

@@ -232,7 +232,7 @@ public class DialogManager : MonoBehaviour {
 				// After the last line no "more" button is drawn; a pause on it is handled by
 				// DoEndOfScene.
 				if (lines.Count == 0) {
-					this.DoEndOfScene(scene);
+					this.DoEndOfScene(scene, currentLine);
 				}
 				else if (currentLine.pause) {
 					this.dialogDisplay.DisplaySingleOption(DEFAULT_MORE_BUTTON_TEXT.PadToCenter(MAX_COLUMNS), delegate() {
@@ -246,17 +246,17 @@ public class DialogManager : MonoBehaviour {
 			return;
 		}
 
-		this.DoEndOfScene(scene);
+		this.DoEndOfScene(scene, null);
 	}
 
 	/// <summary>
 	/// When waitForEvent is set, the options are deferred until that event fires; overrideWait
 	/// stops the re-entry from registering a second listener.
 	/// </summary>
-	void DoEndOfScene(DialogScene scene, bool overrideWait = false) {
+	void DoEndOfScene(DialogScene scene, DialogLine lastLine, bool overrideWait = false) {
 		if (scene.waitForEvent != null && !overrideWait) {
 			EventManager.AddEventListener(scene.waitForEvent, delegate() {
-				DoEndOfScene(scene, true);
+				DoEndOfScene(scene, lastLine, true);
 			}, true);
 			return;
 		}
@@ -312,7 +312,7 @@ public class DialogManager : MonoBehaviour {
 			} else {
 				// With no pause, the load waits one frame so it does not re-enter from inside the
 				// current display callback.
-				if (scene.lines.Count > 0 && scene.lines.Last().pause) {
+				if (lastLine != null && lastLine.pause) {
 					this.dialogDisplay.DisplaySingleOption(DEFAULT_MORE_BUTTON_TEXT.PadToCenter(MAX_COLUMNS), delegate() {
 						this.LoadScene(scene.nextScene);
 					}, true);

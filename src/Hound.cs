@@ -36,8 +36,8 @@ public class Hound : MonoBehaviour
 			idleTime = 0;
 		}
 		
-		// Sits after more than 3 seconds of full idle weight; sitTimeout is not read here.
-		if (idleTime > 0 + 3 && !sitting)
+		// Sits after more than sitTimeout seconds of full idle weight.
+		if (idleTime > sitTimeout && !sitting)
 		{
 			sitting = true;
 		}

@@ -68,9 +68,11 @@ public class CharacterTests : GameTest
 		Link("Gate", V(-3, 4), V(-3, 5));
 		Go();
 		int done = 0;
-		c.MoveTo(spot, () => done++);
-		Until(() => done > 0, 10);
-		True(Near(c, spot.position, c.minDistance) && Vector3.Angle(c.transform.forward, V(1, 1)) < 1);
+		// A move given during a move, and one given by a move's action, end on the spot and act.
+		c.MoveTo(spot);
+		c.MoveTo(Obj("Stop", V(0, 3)).transform, () => c.MoveTo(spot, () => done++));
+		Until(() => done > 0, 15);
+		True(c.transform.position == spot.position && c.platform.autoRotate && Vector3.Angle(c.transform.forward, V(1, 1)) < 1);
 		Host.Run(1);
 		c.MoveTo(spot, () => done++);
 		Equal(2, done);
@@ -100,7 +102,7 @@ public class CharacterTests : GameTest
 		Host.Run(0.5f);
 		True(c.isMoving);
 		Fire("ClearMove");
-		False(c.isMoving || c.agent.desiredVelocity != Vector3.zero);
+		False(c.isMoving || c.agent.desiredVelocity != Vector3.zero || !c.platform.autoRotate);
 		Fire("LookAt", "Follow", "WalkOnly");
 		True(c.poi.poi == other.focus && c.poi.manual && c.follower.target == other.agent && c.platform.mobility == 0);
 		Fire("ClearLook", "ClearFollow", "ClearWalkOnly");
@@ -191,7 +193,7 @@ public class CharacterTests : GameTest
 		Go();
 		AnimationState sit = h.animation["HoundSit"], walk = d.animation["DogWalk"];
 		Equal(20, sit.layer);
-		Host.Run(2.9f);
+		Host.Run(4.9f);
 		Equal(0, sit.weight);
 		Host.Run(3);
 		True(sit.weight > 0.9f);

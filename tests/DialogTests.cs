@@ -203,6 +203,11 @@ public class DialogTests : GameTest
 		Assert.True(Host.RunUntil(() => !Shown().Contains("A."), 5), Shown());
 		Host.Run(1);
 		Assert.Equal((2 * 24 + 64) / 768f, box.Height, 4);
+		// Shown at once after some typing, each character shows once.
+		var line = new DialogDisplayLine("Hi you", null);
+		for (int i = 0; i < 5; i++) line.AdvanceText();
+		line.DisplayTextInstantly();
+		Assert.Equal("Hi you", line.GetTextRenderer().layers[0].guiText.text);
 	}
 
 	[Fact]
