@@ -41,14 +41,14 @@ public class LowerDepthsRiftAudienceSounds : MonoBehaviour
 			AudioSource coughSource = coughSources[Random.Range(0, coughSources.Count)];
 
 			AudioClip coughClip = null;
-			// Rerolls until the clip is not among the last three used; with three clips or fewer
-			// this never ends.
+			// Rerolls until the clip is not among the recent ones: the last three used, or one fewer
+			// than the clips when there are three or fewer, so a clip is always free.
 			while(coughClip == null || recentClips.Contains(coughClip))
 			{
 				coughClip = coughClips[Random.Range(0, coughClips.Count)];
 			}
 			recentClips.Enqueue(coughClip);
-			if(recentClips.Count > 3)
+			if(recentClips.Count > Mathf.Min(3, coughClips.Count - 1))
 				recentClips.Dequeue();
 
 			coughSource.clip = coughClip;

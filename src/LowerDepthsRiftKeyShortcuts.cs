@@ -16,10 +16,12 @@ public class LowerDepthsRiftKeyShortcuts : MonoBehaviour {
 			GameSettings.main.volume = Mathf.Clamp(GameSettings.main.volume, 0, 1);
 		}
 
-		// R must be held for a total of more than 1 second, and the time adds up across presses.
+		// R must be held for more than 1 second in one press; releasing it starts the count again.
 		// The restarting flag stops the scene from being loaded again before the load ends.
 		if (Input.GetKey(KeyCode.R)) {
 			restartTimer += Time.deltaTime;
+		} else {
+			restartTimer = 0;
 		}
 
 		if (restartTimer > 1f && restarting == false) {

@@ -212,7 +212,7 @@ public class LowerDepthsRiftLighting:MonoBehaviour{
     
     /// <summary>
     /// Unknown names are ignored. If the spotlight has been used, it fades off, moves, then fades
-    /// on again; if never used it only records the new spot.
+    /// on again; if never used it is dark, so it moves to the new spot at once.
     /// </summary>
     public void SetSpotlight(string locationName,float offDuration=5, float onDuration=15){
         Transform newSpotlightLocation;
@@ -223,6 +223,8 @@ public class LowerDepthsRiftLighting:MonoBehaviour{
                 SpotlightOff(offDuration);
                 nextSpotlightState = 1;
                 nextSpotlightDuration = onDuration;
+            }else{
+                spotLight.transform.position = spotlightLocation.position;
             }
         }
     }

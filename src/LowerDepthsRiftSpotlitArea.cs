@@ -21,7 +21,7 @@ public class LowerDepthsRiftSpotlitArea : MonoBehaviour
         {
             EventManager.AddEventListener(disableOnEvent, () =>
             {
-                if (havePlayer)
+                if (havePlayer || spotlightSet)
                 {
                     LowerDepthsRiftLighting.main.SpotlightOff(5.0f);
                 }

@@ -94,6 +94,20 @@ public class RiftFinaleTests : GameTest
 	}
 
 	[Fact]
+	public void SpotlitAreaTurnsTheLightOffOnItsEventAfterTheGazeLeft()
+	{
+		Play(true);
+		Get<LowerDepthsRiftSpotlitArea>("doorArea").disableOnEvent = "door-locks";
+		Begin();
+		Look(true, -45);
+		Host.Run(1.1f);
+		Look(true, 180);
+		EventManager.TriggerEvent("door-locks");
+		Host.Run(6);
+		Assert.Equal(0, Lights.spotlightLevel);
+	}
+
+	[Fact]
 	public void CoughsScatterAfterTheirCueAndApplausePlays()
 	{
 		Random.seed = 5;
@@ -109,6 +123,16 @@ public class RiftFinaleTests : GameTest
 		Assert.Equal(gaps.Length, coughs.Skip(1).Select(c => c.clip).Distinct().Count());
 		EventManager.TriggerEvent("applause");
 		Assert.True(crowd.audio.isPlaying);
+	}
+
+	[Fact]
+	public void CoughsGoOnWithOneClip()
+	{
+		Begun(true);
+		Get<LowerDepthsRiftAudienceSounds>("AudienceSounds").coughClips.RemoveRange(1, 4);
+		EventManager.TriggerEvent("audience-coughs");
+		// Run apart, so that a hang fails the case.
+		Assert.True(System.Threading.Tasks.Task.Run(() => Host.Run(30)).Wait(60000));
 	}
 
 	[Fact]

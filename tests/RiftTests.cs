@@ -188,6 +188,16 @@ public class RiftTests : GameTest
 	}
 
 	[Fact]
+	public void SpotlightSetBeforeItsFirstUseComesOnThere()
+	{
+		Begun(true);
+		Lights.SetSpotlight("door");
+		Lights.SpotlightOn(1);
+		Host.Step();
+		Assert.Equal(At("door"), Lights.spotLight.transform.position);
+	}
+
+	[Fact]
 	public void LookedAtGroupTalksLineByLineThenEndsTheAct()
 	{
 		Begun(true, Talk);
@@ -312,7 +322,7 @@ public class RiftTests : GameTest
 		Host.Run(0.5f);
 		Assert.True(stage);
 		Host.Press(KeyCode.R);
-		Host.Run(0.5f);
+		Host.Run(1.1f);
 		Host.Release(KeyCode.R);
 		Assert.False(stage);
 		Assert.True(RiftScene.stage && Screen.lockCursor);
