@@ -70,7 +70,13 @@ public class BureauSittingWorker : BureauWorker
 
 	public override void Unwatch()
 	{
-		// Ignored unless the worker is watching and no switch is pending.
+		// A Watch still pending is called off, so a quick exit leaves the worker as it was.
+		// Otherwise ignored unless the worker is watching and no switch is pending.
+		if (watchDispatched && !isWatching)
+		{
+			StopAllCoroutines();
+			watchDispatched = false;
+		}
 		if (isWatching && !watchDispatched)
 		{
 			watchDispatched = true;

@@ -69,6 +69,12 @@ public class BureauStandingWorker : BureauWorker
 
 	public override void Unwatch()
 	{
+		// A Watch still pending is called off, so a quick exit leaves the worker as it was.
+		if (watchDispatched && !isWatching)
+		{
+			StopAllCoroutines();
+			watchDispatched = false;
+		}
 		if (isWatching && !watchDispatched)
 		{
 			watchDispatched = true;

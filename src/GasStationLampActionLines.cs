@@ -2,17 +2,14 @@ using UnityEngine;
 
 public class GasStationLampActionLines : GUILine
 {
-	/// <summary>
-	/// Min and max are mirrored on X relative to the points drawn below.
-	/// </summary>
 	public override Vector3 GetMinPoint()
 	{
-		return new Vector3(.5f, -.5f, 0);
+		return new Vector3(-.5f, -.5f, 0);
 	}
 
 	public override Vector3 GetMaxPoint()
 	{
-		return new Vector3(-.5f, .5f, 0);
+		return new Vector3(.5f, .5f, 0);
 	}
 
 	public override void OnDrawLines()

@@ -5,17 +5,16 @@ using UnityEngine;
 /// </summary>
 public class MarkerRing : Line {
     /// <summary>
-    /// Min and max are returned with X swapped, so the box spans -1..1 on X and Y and is flat on Z;
-    /// keep them in step with the vertices below.
+    /// The box spans -1..1 on X and Y and is flat on Z; keep it in step with the vertices below.
     /// </summary>
     public override Vector3 GetMinPoint ()
     {
-        return new Vector3(1, -1, 0);
+        return new Vector3(-1, -1, 0);
     }
 
     public override Vector3 GetMaxPoint ()
     {
-        return new Vector3(-1, 1, 0);
+        return new Vector3(1, 1, 0);
     }
 
     public override void OnDrawLines ()
