@@ -51,9 +51,9 @@ public class InitialSaveGameSelection : MonoBehaviour
 			return;
 		}
 
-		int buttonHeight = 128;
+		int topMargin = 128;
 		// Leaves the top 128 pixels free and fills the rest of the screen.
-		GUILayout.BeginArea(new Rect(0, buttonHeight, Screen.width, Screen.height - buttonHeight));
+		GUILayout.BeginArea(new Rect(0, topMargin, Screen.width, Screen.height - topMargin));
 		GUILayout.BeginVertical ();
 
 		if (GUILayout.Button ("Continue game", optionStyle)) 
