@@ -74,7 +74,7 @@ public class Actor : MonoBehaviour
     Vector3 offset = Vector3.zero;
 
     // follow this.follow
-    if ((bool)this.follow)
+    if (this.follow)
     {
       // lockOrigin moves only the modal; otherwise the whole actor, modal included, follows.
       if (this.lockOrigin)
@@ -102,7 +102,7 @@ public class Actor : MonoBehaviour
 
     // Example: camera unrotated, extents (2,1,0.5), Above gives (0,1.25,0) from the bounds centre;
     // a placement outside the four cases leaves the modal at the centre.
-    if ((bool)this.bounds)
+    if (this.bounds)
     {
       switch (modal.placement)
       {

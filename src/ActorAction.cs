@@ -94,7 +94,7 @@ public abstract class ActorAction : MonoBehaviour
 
   public virtual IEnumerator OnLock()
   {
-    if ((bool)this.cameraControl)
+    if (this.cameraControl)
     {
       float duration;
 
@@ -123,7 +123,7 @@ public abstract class ActorAction : MonoBehaviour
 
   public virtual IEnumerator OnRelease()
   {
-    if ((bool)this.cameraControl)
+    if (this.cameraControl)
     {
       float duration;
       

@@ -14,7 +14,7 @@ public abstract class GUILine : Line {
 
 			// convert position to SCALED NORMALIZED screen space
 			Vector3 p2 = p1;
-			float aspectRatio = (float) Camera.main.pixelWidth / Camera.main.pixelHeight;
+			float aspectRatio = Camera.main.pixelWidth / Camera.main.pixelHeight;
 
 			if (!screenSpace) {
 				// screen to viewport

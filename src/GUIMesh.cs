@@ -23,7 +23,7 @@ public class GUIMesh : Primitive {
 			Vector3[] vertices = mesh.vertices;
 
 			// save transform
-			float aspectRatio = (float) Camera.main.pixelWidth / Camera.main.pixelHeight;
+			float aspectRatio = Camera.main.pixelWidth / Camera.main.pixelHeight;
 			Vector3 p1 = this.transform.position;
 
 			// convert position to SCALED NORMALIZED screen space

@@ -61,7 +61,7 @@ public class MeshTrail : MonoBehaviour {
 		for (int i = 0; i < this.frameCount; i++) {
 			// The fade falls off by the square; with 4 frames the factors are 1, 0.5625, 0.25 and
 			// 0.0625.
-			float scalar = 1.0f - (float)i / (float)this.frameCount;
+			float scalar = 1.0f - (float)i / this.frameCount;
 			scalar *= scalar;
 			props.Clear();
 			props.AddFloat(this.fadePropertyName, baseFade * scalar * this.fadeMultiplier);

@@ -30,7 +30,7 @@ public class RainEmitter : MonoBehaviour {
         for (int s = 0; s < sheets.Length; s++) {
             // Within a layer the sheets start at +scale, 0 and -scale, where scale is one sheet's
             // height; layers step back by layerDepth on Z.
-            position = new Vector3(0f, (float) (s%3)*-scale + scale, (float) (s/3)*layerDepth);
+            position = new Vector3(0f, (s%3)*-scale + scale, (s/3)*layerDepth);
 
             sheet = (GameObject) Instantiate(rainSheet);
 
