@@ -186,15 +186,13 @@ public class Marker : MonoBehaviour {
 
     public void LateUpdate()
     {
-        Transform halo = stakeHalo;
-
         // Ring and halo turn to face along the line from the camera.
         Vector3 direction = transform.position - Camera.main.transform.position;
 
         Vector3 forward = direction.normalized;
 
         ring.forward = forward;
-        halo.forward = forward;
+        stakeHalo.forward = forward;
 
         Vector3 scale = ring.localScale;
 

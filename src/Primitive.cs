@@ -17,9 +17,7 @@ public abstract class Primitive : MonoBehaviour, IComparable<Primitive> {
 	/// extreme layer values.
 	/// </summary>
 	public int CompareTo(Primitive other) {
-		int thisLayer = this.layer;
-		int otherLayer = other.layer;
-		return (thisLayer - otherLayer);
+		return this.layer - other.layer;
 	}
 
 	public virtual void Awake () {

@@ -19,12 +19,12 @@ public class StorageAudio : MonoBehaviour
 	{
 		humPlayer = AudioManager.PlayClip(lightHum, true, 0.05f);
 		
-        EventManager.AddEventListener("switch-off-single-light", new System.Action(OnSwitchOffLight));
-        EventManager.AddEventListener("lights-off", new System.Action(OnAllLightsOff));
-        EventManager.AddEventListener("lights-on", new System.Action(OnAllLightsOn));
+        EventManager.AddEventListener("switch-off-single-light", OnSwitchOffLight);
+        EventManager.AddEventListener("lights-off", OnAllLightsOff);
+        EventManager.AddEventListener("lights-on", OnAllLightsOn);
 		
-		EventManager.AddEventListener("play-organ", new System.Action(OnPlayOrgan));
-		EventManager.AddEventListener("shannon-come-back", new System.Action(OnShannonComeBack));
+		EventManager.AddEventListener("play-organ", OnPlayOrgan);
+		EventManager.AddEventListener("shannon-come-back", OnShannonComeBack);
 	}
 	
 	private void OnSwitchOffLight()

@@ -12,9 +12,9 @@ public class StorageLighting : MonoBehaviour {
 	}
 
 	public void Start() {
-		EventManager.AddEventListener("switch-off-single-light", new System.Action(SwitchOffNextLight));
-		EventManager.AddEventListener("lights-off", new System.Action(LightsOff));
-		EventManager.AddEventListener("lights-on", new System.Action(LightsOn));
+		EventManager.AddEventListener("switch-off-single-light", SwitchOffNextLight);
+		EventManager.AddEventListener("lights-off", LightsOff);
+		EventManager.AddEventListener("lights-on", LightsOn);
 	}
 
 	// The first light still on goes off.
