@@ -52,17 +52,16 @@ public class CharacterFollower : MonoBehaviour {
 				}
 				
 				float distance = Vector3.Distance(target.transform.position, transform.position);
-				// This is the unit direction from the follower toward the target, despite its
-				// name.
-				Vector3 distanceBehind = (target.transform.position - transform.position).normalized;
+				// The unit direction from the follower toward the target.
+				Vector3 directionToTarget = (target.transform.position - transform.position).normalized;
 				
 				// Angle between the target's heading and the direction from the target to this
 				// follower; near 0 means the target is coming straight at it.
-				float angleToTarget = Vector3.Angle(-distanceBehind, target.desiredVelocity.normalized);
+				float angleToTarget = Vector3.Angle(-directionToTarget, target.desiredVelocity.normalized);
 				
 				Vector3 followPosition, idlePosition;
 				// Point on the line to the target, minRange short of it.
-				followPosition = idlePosition = target.transform.position - distanceBehind * minRange;
+				followPosition = idlePosition = target.transform.position - directionToTarget * minRange;
 				
 				Vector3 targetVelocityDirection = (target.destination - target.transform.position).normalized;
 				
@@ -71,11 +70,11 @@ public class CharacterFollower : MonoBehaviour {
 					if (distance < minRange && angleToTarget < avoidanceAngle) {
 						Vector3 perpendicularTargetVelocity = Quaternion.AngleAxis(90, Vector3.up) * targetVelocityDirection;
 						
-						Vector3 projectedPosition = (Vector3.Project(-distanceBehind, targetVelocityDirection)) + target.transform.position;
+						Vector3 projectedPosition = (Vector3.Project(-directionToTarget, targetVelocityDirection)) + target.transform.position;
 						
 						// Picks the side the follower is already on so it never crosses the
 						// target's path.
-						float side = Vector3.Dot(perpendicularTargetVelocity, -distanceBehind) < 0 ? -1 : 1;
+						float side = Vector3.Dot(perpendicularTargetVelocity, -directionToTarget) < 0 ? -1 : 1;
 						idlePosition = projectedPosition + perpendicularTargetVelocity * side * minRange;
 						
 						state = CharacterFollowerState.Avoiding;
