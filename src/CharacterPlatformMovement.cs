@@ -103,7 +103,7 @@ public class CharacterPlatformMovement : MonoBehaviour
 		if (agent.enabled && !agent.isOnOffMeshLink)
 		{			
 			// mobility clamp
-			float posClamp = Mathf.Lerp(minSpeed, maxSpeed, mobility);
+			float speedClamp = Mathf.Lerp(minSpeed, maxSpeed, mobility);
 			
 			// normalize within speed range
 			float speed = dampedSpeed;
@@ -111,12 +111,12 @@ public class CharacterPlatformMovement : MonoBehaviour
 			float dampedNorm = Mathf.Clamp01((speed - minSpeed) / (maxSpeed - minSpeed));
 		
 			// stride ("walk" length) balancing
-			float newPos = agent.remainingDistance > runThreshold ? maxSpeed : minSpeed;
-			agent.speed = Mathf.MoveTowards(agent.speed, newPos, Time.deltaTime * 5.0f); // accelerate / decelerate
+			float targetSpeed = agent.remainingDistance > runThreshold ? maxSpeed : minSpeed;
+			agent.speed = Mathf.MoveTowards(agent.speed, targetSpeed, Time.deltaTime * 5.0f); // accelerate / decelerate
 			// Mobility caps speed between minSpeed (0) and maxSpeed (1); 0 caps it at walking
 			// speed.
-			if (agent.speed > posClamp)
-				agent.speed = posClamp;
+			if (agent.speed > speedClamp)
+				agent.speed = speedClamp;
 			
 			// Idle fades out as speed approaches minSpeed, scaled by idleFactor from the manager's
 			// turn.
