@@ -137,24 +137,24 @@ public class BaseDialogDisplayObject {
 	}
 
 	public void UpdatePosition(float targetX, float targetY, bool snap = false){
-		Vector3 targetPosition = GetTextRenderer().transform.position;
+		Vector3 currentPosition = GetTextRenderer().transform.position;
 		// After the first placement a line only moves up and glides at speedScale per second; the
 		// first call or snap jumps straight to the target.
 		if (positionInitialized && !snap) {
 			//No moving line up once a new one has been positioned
-			if (targetY < targetPosition.y) {
-				targetY = targetPosition.y;
+			if (targetY < currentPosition.y) {
+				targetY = currentPosition.y;
 			}
 			//When they scroll down we move faster
 			if(InputManager.main.CurrentMouseState.down){
-				targetY = Mathf.MoveTowards (targetPosition.y, targetY, Time.deltaTime * speedScale * 8);
+				targetY = Mathf.MoveTowards (currentPosition.y, targetY, Time.deltaTime * speedScale * 8);
 			} else {
-				targetY = Mathf.MoveTowards (targetPosition.y, targetY, Time.deltaTime * speedScale);
+				targetY = Mathf.MoveTowards (currentPosition.y, targetY, Time.deltaTime * speedScale);
 			}
 		} else {
 			positionInitialized = true;
 		}
-		Vector3 newPos = new Vector3(targetX, targetY, targetPosition.z);
+		Vector3 newPos = new Vector3(targetX, targetY, currentPosition.z);
 		GetTextRenderer ().transform.position = newPos;
 	}
 
