@@ -44,11 +44,11 @@ public class GUIManager : MonoBehaviour {
 		DialogBox result = (Instantiate(instance.dialogBoxPrefab) as GameObject).GetComponent<DialogBox>();
 
 		if (customDisplayLayer != string.Empty) {
-			int layerMask = LayerMask.NameToLayer(customDisplayLayer);
-			result.gameObject.layer = layerMask;
-			result.backdrop.layer = layerMask;
-			result.triangle.layer = layerMask;
-			result.overlay.layer = layerMask;
+			int layer = LayerMask.NameToLayer(customDisplayLayer);
+			result.gameObject.layer = layer;
+			result.backdrop.layer = layer;
+			result.triangle.layer = layer;
+			result.overlay.layer = layer;
 		}
 
 		return result;
