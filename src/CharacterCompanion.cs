@@ -44,14 +44,14 @@ public class CharacterCompanion : MonoBehaviour {
 	/// ones only.
 	/// </summary>
 	public static CharacterManager[] GetParty(CharacterManager character) {
-		List<CharacterManager> array = new List<CharacterManager>();
-		array.Add(character);
+		List<CharacterManager> party = new List<CharacterManager>();
+		party.Add(character);
 		CharacterCompanion[] followers = FindObjectsOfType(typeof(CharacterCompanion)) as CharacterCompanion[];
 		foreach (CharacterCompanion follower in followers) {
 			if (follower.target != null && follower.target == character) {
-				array.Add(follower.manager);
+				party.Add(follower.manager);
 			}
 		}
-		return array.ToArray();
+		return party.ToArray();
 	}
 }
