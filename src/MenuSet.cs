@@ -34,7 +34,7 @@ public class MenuSet : MonoBehaviour
 
     foreach ( MenuOption o in menu.options)
     {
-      TextRendererButton b = ((UnityEngine.Object) GameObject.Instantiate( GUIManager.instance.dialogTextRendererButtonPrefab ) as GameObject).GetComponent<TextRendererButton>();
+      TextRendererButton b = (GameObject.Instantiate( GUIManager.instance.dialogTextRendererButtonPrefab ) as GameObject).GetComponent<TextRendererButton>();
       b.Parse( o.text );
       b.clickAction = o.action;
 
