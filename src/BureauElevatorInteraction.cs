@@ -110,7 +110,7 @@ public class BureauElevatorInteraction : MonoBehaviour {
     SetCallActions();
     SetNavTargeting();
 
-    targetFloor = 0;
+    targetFloor = BureauElevatorFloor.Ground;
     Marker.main.Unlock(false);
 
     elevatorWaiting = false;
