@@ -208,12 +208,12 @@ public class BureauElevatorInteraction : MonoBehaviour {
   }
 
   public void OnClose() {
-    int lastFloor = BureauElevator.main.ClosestFloor(transform.position.y);
+    int floor = BureauElevator.main.ClosestFloor(transform.position.y);
     elevatorWaiting = false;
 
     // Closing on the same floor with passengers queued but not boarded drops the queue.
     if (passengersQueued && !passengersBoarded && 
-        BureauElevator.main.lastFloor == lastFloor) {
+        BureauElevator.main.lastFloor == floor) {
       StartCoroutine("DequeuePassengers");
     }
   }
