@@ -73,13 +73,13 @@ public class BureauConsoleShortcuts : MonoBehaviour
         Transform arrow = transform.Find("/BureauElevatorInteraction");
         BureauElevatorInteraction interaction = arrow.GetComponent<BureauElevatorInteraction>();
 
-        if(f < 0)
+        if(f < BureauElevatorFloor.Ground)
         {
-            f = 0;
+            f = BureauElevatorFloor.Ground;
         }
-        else if(f > 5)
+        else if(f > BureauElevatorFloor.Top)
         {
-            f = 5;
+            f = BureauElevatorFloor.Top;
         }
         
         positions[0] = transform.Find("/BureauElevatorCab/DepositPosition1");
