@@ -110,7 +110,7 @@ public class BureauElevatorInteraction : MonoBehaviour {
     SetCallActions();
     SetNavTargeting();
 
-    targetFloor = 0;
+    targetFloor = BureauElevatorFloor.Ground;
     Marker.main.Unlock(false);
 
     elevatorWaiting = false;
@@ -208,12 +208,12 @@ public class BureauElevatorInteraction : MonoBehaviour {
   }
 
   public void OnClose() {
-    int lastFloor = BureauElevator.main.ClosestFloor(transform.position.y);
+    int floor = BureauElevator.main.ClosestFloor(transform.position.y);
     elevatorWaiting = false;
 
     // Closing on the same floor with passengers queued but not boarded drops the queue.
     if (passengersQueued && !passengersBoarded && 
-        BureauElevator.main.lastFloor == lastFloor) {
+        BureauElevator.main.lastFloor == floor) {
       StartCoroutine("DequeuePassengers");
     }
   }
