@@ -22,7 +22,7 @@ public class JulianOverworldNotesIcon : MonoBehaviour
 	{
 		// Scales the horizontal hit extent by height over width, making the region square in
 		// pixels when both extents match.
-		float aspect = (float)Camera.main.pixelHeight / Camera.main.pixelWidth;
+		float aspect = Camera.main.pixelHeight / Camera.main.pixelWidth;
 		
 		Vector2 extents = new Vector2(triggerExtents.x * aspect, triggerExtents.y);
 		Rect r = new Rect(transform.position.x - extents.x / 2, transform.position.y - extents.y / 2, extents.x, extents.y);

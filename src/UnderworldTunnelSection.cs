@@ -224,8 +224,8 @@ public class UnderworldTunnelSection : MonoBehaviour {
 		samplesW.z = parent.samplesW.Sample(sectionIndex+1);
 		samplesW.w = parent.samplesW.Sample(sectionIndex+2);
 
-		renderer.material.SetFloat("_Sections", (float)sections);
-		renderer.material.SetFloat("_SectionIndex", (float)sectionIndex);
+		renderer.material.SetFloat("_Sections", sections);
+		renderer.material.SetFloat("_SectionIndex", sectionIndex);
 		renderer.material.SetFloat("_TunnelRadius", tunnelRadius);
 		renderer.material.SetVector("_SamplesU", samplesU);
 		renderer.material.SetVector("_SamplesV", samplesV);
