@@ -50,7 +50,7 @@ public class UnderworldTunnelSection : MonoBehaviour {
 
 		// Each ring has segmentVertices lines and the seam has segments lines, at two indices per
 		// line.
-		int[] q = new int[segmentVertices * 2 * segments + segments * 2];
+		int[] indices = new int[segmentVertices * 2 * segments + segments * 2];
 		Vector3[] vertices = new Vector3[vertexCount];
 		Vector3[] normals = new Vector3[vertexCount];
 		Vector2[] uvs = new Vector2[vertexCount];
@@ -58,10 +58,10 @@ public class UnderworldTunnelSection : MonoBehaviour {
 
 		// The trailing segments + 1 vertices are the seam and are coloured white. The ring
 		// vertices get a dim grey.
-		for(int q2 = 0; q2 < vertexCount - (segments + 1); q2++)
-			colors[q2] = new Color(0.2f,0.2f,0.2f,0.2f);
-		for(int q2 = vertexCount - (segments + 1); q2 < vertexCount; q2++)
-			colors[q2] = Color.white;
+		for(int c = 0; c < vertexCount - (segments + 1); c++)
+			colors[c] = new Color(0.2f,0.2f,0.2f,0.2f);
+		for(int c = vertexCount - (segments + 1); c < vertexCount; c++)
+			colors[c] = Color.white;
 
 		i = 0;
 		for(int seg = 0; seg < segments; seg++)
@@ -163,18 +163,18 @@ public class UnderworldTunnelSection : MonoBehaviour {
 		
 			for (int k = 0; k < segmentVertices - 1; ++k)
 			{
-				q[i] = sidx + k;
+				indices[i] = sidx + k;
 				i++;
-				q[i] = sidx + k + 1;
+				indices[i] = sidx + k + 1;
 				i++;
 			}
 		
 			// Last line is between last and first vertex of segment, which
 			// has no ensuing index in the vertex array.
-			q[i] = sidx + segmentVertices - 1;
+			indices[i] = sidx + segmentVertices - 1;
 			i++;
 		
-			q[i] = sidx;
+			indices[i] = sidx;
 			i++;
 		}
 
@@ -182,9 +182,9 @@ public class UnderworldTunnelSection : MonoBehaviour {
 		int closeRingStart = vertexCount - (segments+1);
 		for(int j = 0; j < segments; j++)
 		{
-			q[i] = closeRingStart + j;
+			indices[i] = closeRingStart + j;
 			i++;
-			q[i] = closeRingStart + j + 1;
+			indices[i] = closeRingStart + j + 1;
 			i++;
 		}
 		
@@ -194,7 +194,7 @@ public class UnderworldTunnelSection : MonoBehaviour {
 		mesh.normals = normals;
 		mesh.uv = uvs;
 		mesh.colors = colors;
-		mesh.SetIndices(q, MeshTopology.Lines, 0);
+		mesh.SetIndices(indices, MeshTopology.Lines, 0);
 
 		
 		meshFilter = GetComponent<MeshFilter>();
