@@ -22,16 +22,14 @@ public class ElkhornMineRemainsShannonPhoneSounds : MonoBehaviour {
 		// stays at 0 from there on.
 		float reduction = Mathf.Lerp(1, 0, phone.hiddenTime * 8f);
 
-		float ppp = (Mathf.Sin( waves.time * timeScale ) * amp * ampMultiplier) * reduction;
+		float waveWobble = (Mathf.Sin( waves.time * timeScale ) * amp * ampMultiplier) * reduction;
 
 		// A second wobble grows with hiddenTime, and both its rate and its depth rise with it.
-		float reduction2 = Mathf.Sin( Time.time * phone.hiddenTime * timeScale *0.5f );
-		reduction2 *= phone.hiddenTime;
-		reduction2 *= ampMultiplier*2f;
+		float hiddenWobble = Mathf.Sin( Time.time * phone.hiddenTime * timeScale *0.5f );
+		hiddenWobble *= phone.hiddenTime;
+		hiddenWobble *= ampMultiplier*2f;
 
-		float p = 1 + ppp - reduction2;
-
-		audio.pitch = p;
+		audio.pitch = 1 + waveWobble - hiddenWobble;
 
 		// Squaring makes the distortion near-silent at low amplitude.
 		distortedDialTone.volume = Mathf.Pow(waves.totalAmplitude,2f) * baseDistortionVolume;
