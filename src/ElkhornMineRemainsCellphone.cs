@@ -53,14 +53,14 @@ public class ElkhornMineRemainsCellphone : MonoBehaviour {
 
 		// The angle is normalised to the range 0 to 1 and then squared. A 162° angle gives 0.9,
 		// and 0.9 squared is 0.81.
-		float dot = Vector3.Angle( shannon.forward, toPhone ) /180f;
-		dot *= dot;
+		float angle = Vector3.Angle( shannon.forward, toPhone ) /180f;
+		angle *= angle;
 
-		glow.renderer.material.SetFloat( "_Albedo", Mathf.Clamp01( dot ) );
+		glow.renderer.material.SetFloat( "_Albedo", Mathf.Clamp01( angle ) );
 
 		// Progress builds only while the phone stays almost directly opposite Shannon's facing.
 		// Breaking that angle resets time to 0 at once.
-		if ( dot > 0.8 ) {
+		if ( angle > 0.8 ) {
 			timeTarget = 1;
 		} else {
 			time = 0;
