@@ -28,11 +28,11 @@ public class ElkhornMineRemainsWaves : MonoBehaviour {
 
 	public void Update () {
 		Vector3 p = origin.position;
-		Vector3 l = origin.position - lastPosition;
+		Vector3 delta = origin.position - lastPosition;
 
 		// Speed here is distance per frame, smoothed over about half a second, so it depends on
 		// the frame rate.
-		speed = Mathf.SmoothDamp( speed, l.magnitude, ref speedVelocity, 0.5f );
+		speed = Mathf.SmoothDamp( speed, delta.magnitude, ref speedVelocity, 0.5f );
 
 		time += speed * 0.2f + globalSpeed;
 
