@@ -14,11 +14,11 @@ public class BreakdownSky : MonoBehaviour
         forward.y = 0.0f;
         forward.Normalize();
 
-        Vector3 backward = Vector3.forward;
+        Vector3 axis = Vector3.forward;
         
         // Abs makes facing +Z and -Z equal; looking straight up or down flattens to zero and gives
         // 0.
-        float dot = Mathf.Abs(Vector3.Dot(forward, backward));
+        float dot = Mathf.Abs(Vector3.Dot(forward, axis));
         
         backlight.intensity = Lerp.Linear(2.0f, 0.5f, dot, 0.8f, 0.2f);
         

@@ -23,9 +23,9 @@ public class BreakdownTruck : MonoBehaviour
     public void Update()
     {
         // Maps the 0..1 sample to -1..1, rocking the body up to 0.01 along local Z.
-        float time = noise1.Linear(Time.time * 8.0f) * 2.0f - 1.0f;
+        float jitter = noise1.Linear(Time.time * 8.0f) * 2.0f - 1.0f;
     
-        body.localPosition = new Vector3(0.0f, 0.0f, time * 0.01f);
+        body.localPosition = new Vector3(0.0f, 0.0f, jitter * 0.01f);
         
         hazardIntensity = Mathf.MoveTowards(hazardIntensity, 0.0f, Time.deltaTime * hazardsTimeScale);
         
