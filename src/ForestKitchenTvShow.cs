@@ -27,12 +27,12 @@ public class ForestKitchenTvShow : MonoBehaviour
 
 	public void Update()
 	{
-		var fl = flicker.Linear(Time.time * 25);
-		var fl1 = flutter.Linear(Time.time * .05f);
+		var flickerLevel = flicker.Linear(Time.time * 25);
+		var flutterLevel = flutter.Linear(Time.time * .05f);
 		
 		// Each noise term keeps luminance within 80 to 100 percent, so the result stays between
 		// 0.64 and 1 times sceneLuminance.
-		var luminance = Mathf.Lerp(.8f, 1, fl) * Mathf.Lerp(.8f, 1, fl1) * sceneLuminance;
+		var luminance = Mathf.Lerp(.8f, 1, flickerLevel) * Mathf.Lerp(.8f, 1, flutterLevel) * sceneLuminance;
 		
 		tvLight.intensity = luminance;
 		tvLight.color = sceneColor;
