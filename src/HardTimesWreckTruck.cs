@@ -31,8 +31,8 @@ public class HardTimesWreckTruck : MonoBehaviour
 	{
 		// Two samples 0 and 1 sampled at 8x time give a 0..1 ramp; remapped to -1..1 and scaled,
 		// the body moves at most 0.015 units either way.
-		float interval = (engine.Linear(Time.time * 8) * 2 - 1) * 0.015f;
-		body.localPosition = new Vector3(0, 0, interval);
+		float shakeZ = (engine.Linear(Time.time * 8) * 2 - 1) * 0.015f;
+		body.localPosition = new Vector3(0, 0, shakeZ);
 
 		// hazards
 		hazards.renderer.material.SetFloat("_Albedo", blink.Cosine(Time.time));

@@ -25,8 +25,8 @@ public class MuseumTruck : MonoBehaviour
 	
 	public void Update()
 	{
-		float a = (noise1.Linear(Time.time * 8) * 2 - 1) * 0.01f;
-		body.localPosition = new Vector3(0, 0, a);
+		float shakeZ = (noise1.Linear(Time.time * 8) * 2 - 1) * 0.01f;
+		body.localPosition = new Vector3(0, 0, shakeZ);
 		hazardIntensity = Mathf.MoveTowards(hazardIntensity, 0, Time.deltaTime * hazardsTimeScale);
 		// Intensity is doubled, so the light stays fully on for the first half of its decay and
 		// then fades out.
