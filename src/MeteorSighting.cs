@@ -45,12 +45,12 @@ public class MeteorSighting : MonoBehaviour {
 			tailMeteorProp -= Time.deltaTime * 0.1f;
 			tail.renderer.material.SetFloat("_Meteor", tailMeteorProp);
 		} else {
-			float a = Mathf.Lerp(0.5f, 1, flicker.Linear(Time.time * 0.5f));
-			meteor.renderer.material.SetFloat("_Albedo", a);
+			float brightness = Mathf.Lerp(0.5f, 1, flicker.Linear(Time.time * 0.5f));
+			meteor.renderer.material.SetFloat("_Albedo", brightness);
 			// Glow and light are multiplied by the flicker each frame, so they compound unless the
 			// animation rewrites them every frame.
-			meteorGlow.renderer.material.SetFloat("_Albedo", meteorGlow.renderer.material.GetFloat("_Albedo") * a);
-			meteorLight.intensity *= a;
+			meteorGlow.renderer.material.SetFloat("_Albedo", meteorGlow.renderer.material.GetFloat("_Albedo") * brightness);
+			meteorLight.intensity *= brightness;
 		}
 	}
 	
