@@ -72,11 +72,11 @@ public class MuseumWeather : MonoBehaviour
 			EventManager.TriggerEvent("lightning");
 			time = 0;
 			lightning = true;
-			int a = direction;
+			int previousDirection = direction;
 			// Picks one of 8 directions, always different from the previous one.
 			while (true) {
 				direction = (int)(Random.value * 8);
-				if (direction != a)
+				if (direction != previousDirection)
 					break;
 			}
 			// The integer Range gives 2, 3 or 4 seconds.
