@@ -181,10 +181,10 @@ public class MarquezFarm : MonoBehaviour
         windmillBladesLines.Rotate(Vector3.up * (Time.deltaTime * 200.0f * noise2.Linear(Time.time * 0.01f)));
 
         mist.renderer.material.mainTextureOffset = new Vector2(Time.time * 0.002f, 0.0f);
-        float mistAmount = noise1.Linear(Time.time * 10.0f) * 0.1f;
+        float tvFlicker = noise1.Linear(Time.time * 10.0f) * 0.1f;
 
         // Subtracts from the _Albedo value the material held at start.
-        tvImageDetail.renderer.material.SetFloat("_Albedo", tvImageDetailAlbedo - mistAmount);
+        tvImageDetail.renderer.material.SetFloat("_Albedo", tvImageDetailAlbedo - tvFlicker);
 
         float truckOffset = (noise1.Linear(Time.time * 8.0f) * 2.0f - 1.0f) * 0.015f;
         truckBody.localPosition = new Vector3(0.0f, 0.0f, truckOffset);

@@ -40,7 +40,7 @@ public partial class FarmTests
 		Camera.main.transform.position = V(1, 2, 3);
 		Host.Step();
 		Equal(V(1, 2, 3), P("MarquezFarmCameraBackdrop").position);
-		// The material's own albedo, 0 here, less the mist.
+		// The material's own albedo, 0 here, less the flicker.
 		Equal(-Tri(Time.time * 10) * 0.1f, P("TvImageDetail").renderer.material.GetFloat("_Albedo"), 5);
 		Equal((Tri(Time.time * 8) * 2 - 1) * 0.015f, P("TruckGlow").localPosition.z, 5);
 		farm.EnableWindowActors();
