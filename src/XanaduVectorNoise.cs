@@ -49,7 +49,7 @@ public class XanaduVectorNoise : MonoBehaviour {
 		timeoutX = Mathf.MoveTowards(timeoutX, 0, Time.deltaTime);
 		timeoutY = Mathf.MoveTowards(timeoutY, 0, Time.deltaTime);
 
-		float offsetX = Mathf.Clamp01(noiseBed.Cosine(Time.time * 0.1f) * 2.0f - 1.0f)
+		float bedOffset = Mathf.Clamp01(noiseBed.Cosine(Time.time * 0.1f) * 2.0f - 1.0f)
 						* (Lerp.Linear(0.0f, 0.5f, noiseLevel, 0.5f, 0.5f));
 
 		// When a timer expires, it picks a new peak and a new timeout, kicks offset to 1 and fires
@@ -77,8 +77,8 @@ public class XanaduVectorNoise : MonoBehaviour {
 
 		offset = Mathf.SmoothDamp(offset, 0.0f, ref offsetVelocity, 0.5f);
 		
-		float noiseOffsetX = Mathf.Clamp01(peakX * 2.0f + offsetX);
-		float noiseOffsetY = Mathf.Clamp01(peakY * 2.0f + offsetX);
+		float noiseOffsetX = Mathf.Clamp01(peakX * 2.0f + bedOffset);
+		float noiseOffsetY = Mathf.Clamp01(peakY * 2.0f + bedOffset);
 
 		Shader.SetGlobalFloat("_XanaduBeamNoiseOffsetX", noiseOffsetX);
 		Shader.SetGlobalFloat("_XanaduBeamNoiseOffsetY", noiseOffsetY);
