@@ -4,20 +4,18 @@ public class CarringtonAntlersLines : Line
 {
 	public override Vector3 GetMinPoint()
 	{
-		Vector3 output = new Vector3(
+		return new Vector3(
 			-0.105002f,
 			-0.705475f,
 			-0.025300f);
-		return output;
 	}
 
 	public override Vector3 GetMaxPoint()
 	{
-		Vector3 output = new Vector3(
+		return new Vector3(
 			1.101539f,
 			0.705475f,
 			0.396872f);
-		return output;
 	}
 
 	public override void OnDrawLines()
