@@ -48,11 +48,10 @@ public class LowerDepthsRiftModal : MonoBehaviour {
     }
     
     public void LateUpdate(){
-        Vector3 toCamera = (transform.position - Camera.main.transform.position);
-        Vector3 toCameraDir = toCamera.normalized;
+        Vector3 fromCameraDir = (transform.position - Camera.main.transform.position).normalized;
         // Hides box and text when behind the camera, where the viewport projection would mirror
         // them.
-        bool bIsVisible = Vector3.Angle(toCameraDir, Camera.main.transform.forward) < 90;
+        bool bIsVisible = Vector3.Angle(fromCameraDir, Camera.main.transform.forward) < 90;
         
         box.renderer.enabled = glow.renderer.enabled = text.enabled = bIsVisible;
 
