@@ -41,9 +41,7 @@ public class LowerDepthsRiftAudience : MonoBehaviour
 	public void Update()
 	{
 		// Detect the center POI face and queue an interrupt if it's trying to peek at Barfly too much
-		Ray r = RiftSightline.main.ray;
-		
-		Vector3 d = r.direction;
+		Vector3 d = RiftSightline.main.ray.direction;
 		d.y = 0;
 		d.Normalize();
 		

@@ -150,8 +150,7 @@ public class LowerDepthsRiftLighting:MonoBehaviour{
         float rawTvLightIntensity = Mathf.Clamp01(LowerDepthsRiftTv.main.intensity-mainLightLevel);
         float tvLightIntensity = Lerp.Linear(0,1,rawTvLightIntensity,0.5f,0.5f);
         
-        Color lightColor = Color.Lerp(overheadLightColor,tvLightColor,tvLightIntensity);
-        mainLight.color = lightColor;
+        mainLight.color = Color.Lerp(overheadLightColor,tvLightColor,tvLightIntensity);
         
         mainLight.intensity = mainLightIntensity;
         ambientLight.intensity = mainLightIntensity*Mathf.Lerp(0.5f,5,ambientBoost)*ambientLightFactor;
