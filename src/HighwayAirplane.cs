@@ -70,10 +70,10 @@ public class HighwayAirplane : MonoBehaviour
 		man1Anim.normalizedSpeed = man2Anim.normalizedSpeed = speedFactor * modulationFactor;
 
 		// truck engine
-		float interval = (engine.Linear(Time.time * 8) * 2 - 1) * 0.015f;
+		float shakeZ = (engine.Linear(Time.time * 8) * 2 - 1) * 0.015f;
 		// All three truck parts get the same offset so they shake as one piece.
-		truckBody.localPosition = new Vector3(0, 0, interval);
-		truckGlow.localPosition = new Vector3(0, 0, interval);
-		truckLines.localPosition = new Vector3(0, 0, interval);
+		truckBody.localPosition = new Vector3(0, 0, shakeZ);
+		truckGlow.localPosition = new Vector3(0, 0, shakeZ);
+		truckLines.localPosition = new Vector3(0, 0, shakeZ);
 	}
 }

@@ -15,9 +15,9 @@ public class HotmkMotorcycle : MonoBehaviour
 
 	public void Update()
 	{
-		float interval = (noise1.Linear(Time.time * 8) * 2 - 1) * 0.01f;
+		float shakeZ = (noise1.Linear(Time.time * 8) * 2 - 1) * 0.01f;
 
-		body.localPosition = new Vector3(0, 0, interval);
+		body.localPosition = new Vector3(0, 0, shakeZ);
 
 		// The parent flips 180 degrees when the player crosses to negative z, so it faces the same
 		// side the camera does.

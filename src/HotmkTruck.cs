@@ -24,9 +24,9 @@ public class HotmkTruck : MonoBehaviour
 
 	public void Update()
 	{
-		float interval = (noise1.Linear(Time.time * 8) * 2 - 1) * 0.01f;
+		float shakeZ = (noise1.Linear(Time.time * 8) * 2 - 1) * 0.01f;
 
-		body.localPosition = new Vector3(0, 0, interval);
+		body.localPosition = new Vector3(0, 0, shakeZ);
 
 		// hazards
 		hazardIntensity = Mathf.MoveTowards(hazardIntensity, 0, Time.deltaTime * hazardsTimeScale);
