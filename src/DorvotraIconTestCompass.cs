@@ -97,7 +97,7 @@ public class DorvotraIconTestCompass : GUILine
             GL.Vertex3(0.875415f, 0.103512f, 0f); 
             GL.Vertex3(0.875415f, -0.022185f, 0f); 
 
-            // This segment starts again from the point at line 91, so the stroke branches from
+            // This segment starts again from (0.875415, 0.103512), so the stroke branches from
             // there instead of continuing from (0.875415, -0.022185).
             GL.Vertex3(0.875415f, 0.103512f, 0f); 
             GL.Vertex3(0.748327f, 0.103512f, 0f); 

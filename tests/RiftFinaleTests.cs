@@ -37,7 +37,7 @@ public class RiftFinaleTests : GameTest
 	[Fact]
 	public void MemberDrawsAPointWhenTheDrawIsOne()
 	{
-		// The member's second draw of this seed is exactly 1, which once indexed past its points.
+		// The member's second draw of this seed is exactly 1, the top of Random.value's range.
 		Levels.Root("Head").AddComponent<RiftSightline>();
 		var audience = Levels.Root("Audience").AddComponent<LowerDepthsRiftAudience>();
 		Transform a = audience.mainPoi = audience.barflyPoi = audience.transform, b = new GameObject().transform;
