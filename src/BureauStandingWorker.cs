@@ -43,7 +43,7 @@ public class BureauStandingWorker : BureauWorker
 		}
 		else if (localEulers.x > 180f)
 		{
-			// the same range as while watching, so the smoothing takes the short way back
+			// The same range as while watching, so the smoothing takes the short way back.
 			localEulers.x = -(360f - localEulers.x);
 		}
 

@@ -33,7 +33,8 @@ public class MeteorCraterBystander : MonoBehaviour {
 		}
 		// When not watching, eulers is the current animated pose, so the torso eases back over
 		// about one second.
-		// Each angle is taken the short way round from the current one, so a wrap past 0/360 is no spin.
+		// Each angle is taken the short way round from the current one, so a wrap past 0/360 is no
+		// spin.
 		eulers = turnEulers + new Vector3(Mathf.DeltaAngle(turnEulers.x, eulers.x), Mathf.DeltaAngle(turnEulers.y, eulers.y), Mathf.DeltaAngle(turnEulers.z, eulers.z));
 		turnEulers = Vector3.SmoothDamp(turnEulers, eulers, ref turnVelocity, 1);
 		torso.localEulerAngles = turnEulers;

@@ -59,7 +59,8 @@ public class TextRenderer : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Colours this text alone: a clone shares its prefab's materials, so the layers first take copies of their own.
+	/// Colours this text alone: a clone shares its prefab's materials, so the layers first take
+	/// copies of their own.
 	/// </summary>
 	protected void SetLayerColor( Color color ) {
 		foreach ( TextRendererLayer l in layers ) {
